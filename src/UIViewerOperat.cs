@@ -1,0 +1,129 @@
+using UnityEngine;
+using System.Collections;
+
+public class IxvalinUIViewerOperat : MonoBehaviour 
+{
+    public ViewerSettings viewSettings;
+    public AddItem addItemFunction;
+    // Use this for initialization
+    void Start ()
+    {
+        // Both components must be on this object. The fade and scale code read them without
+        // checking for null.
+        viewSettings.rectT = GetComponent<RectTransform>();
+        viewSettings.cg = GetComponent<CanvasGroup>();
+	}
+
+    public void OnViewerTrigger(bool isOff)
+    {
+        // Turned on before a close as well, so the coroutine can run. It is turned off again at
+        // the end.
+        gameObject.SetActive(true);
+        if (isOff)
+        {
+            viewSettings.operatorAction = ViewerSettings.OperatAction.Close;
+        }
+        else
+        {
+            viewSettings.operatorAction = ViewerSettings.OperatAction.Open;
+        }
+        switch (viewSettings.popAnimation)
+        {
+            case ViewerSettings.PopAnimation.Default:
+                StartCoroutine(BeginScalling(isOff));
+                break;
+            case ViewerSettings.PopAnimation.Line:
+                break;
+            case ViewerSettings.PopAnimation.Pop:
+                break;
+        }
+    }
+
+    IEnumerator BeginScalling(bool isOff)
+    {
+        float tVale = viewSettings.fadeTime;
+        // Alpha changes by fadeSpeed each frame, not each second, so the final alpha depends on
+        // the frame rate. CanvasGroup clamps it to 0..1.
+        while (tVale > 0)
+        {
+            yield return null;
+            Ahpal();
+            tVale -= Time.deltaTime;
+        }
+        yield return null;
+        Debug.Log("Test");
+        if(addItemFunction != null)
+        {
+            addItemFunction();
+        }
+        if (isOff)
+        {
+            gameObject.SetActive(false);
+        } 
+        // Stops every coroutine on this object, not only this one.
+        StopAllCoroutines();
+    }
+
+    void Scalling()
+    {
+        Vector3 scaleTemp = viewSettings.rectT.localScale;
+        Vector3 scaleSave = Vector3.zero;
+        Vector3 changeVale = Vector3.zero;
+        switch (viewSettings.operatorAction)
+        {
+            case ViewerSettings.OperatAction.Close:
+                Debug.Log("Close");
+                scaleSave = new Vector3(1, 0, 1);
+                break;
+            case ViewerSettings.OperatAction.Open:
+                scaleSave = new Vector3(1, 1, 1);
+                break;
+        }
+        // Not called. The Default animation only fades.
+        changeVale = Vector3.Lerp(scaleTemp, scaleSave, Time.deltaTime * viewSettings.scallingSpeed);
+        viewSettings.rectT.localScale = changeVale;
+    }
+
+    void Ahpal()
+    {
+        float alphaFade = 0f;
+        float alphaValue = 0f;
+        switch (viewSettings.operatorAction)
+        {
+            case ViewerSettings.OperatAction.Close:
+                alphaFade = -1;
+                break;
+            case ViewerSettings.OperatAction.Open:
+                alphaFade = 1;
+                break;
+        }
+        viewSettings.cg.alpha += viewSettings.fadeSpeed * alphaFade;
+    }
+}
+
+[System.Serializable]
+public class ViewerSettings
+{
+    public CanvasGroup cg;
+    public float fadeSpeed;
+    public float fadeTime;
+    public float scallingSpeed;
+    public RectTransform rectT;
+    public OperatAction operatorAction;
+    public PopAnimation popAnimation;
+
+    [System.Serializable]
+    public enum OperatAction
+    {
+        Close,
+        Open
+    };
+
+    [System.Serializable]
+    public enum PopAnimation
+    {
+        Default,
+        Line,
+        Pop
+    };
+}

@@ -1,0 +1,33 @@
+using System;
+
+public class eDataJsonParser
+{
+    /// <summary>
+    /// Every comma-separated piece must contain a pair of quotes. If quotes are missing,
+    /// GetJSONValue throws, because the length works out negative.
+    /// </summary>
+    public eDataJson ParserDataJson(string val)
+    {
+        eDataJson data = new eDataJson();
+        string[] arr = val.Split(',');
+        foreach (var str in arr)
+        {
+            string val2 = GetJSONValue(str);
+            data.Json.Add(val2);
+        }
+        return data;
+    }
+
+    /// <summary>
+    /// Returns the text between the first and last quote. For "ab" that gives ab. A single quote
+    /// gives length -1, and Substring throws.
+    /// </summary>
+    string GetJSONValue(string val)
+    {
+        int point = val.IndexOf('\"');
+        int lastPoint = val.LastIndexOf('\"');
+        int subLength = lastPoint - (point + 1);
+        string result = val.Substring(point + 1, subLength);
+        return result;
+    }
+}

@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Generic;
+using Vuforia;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Keeps favourite image targets in memory and the favourite records in XML.
+/// </summary>
+public class eFavoriteManager : MonoBehaviour
+{
+    public bool useSceneTarget;
+
+    public GameObject uiRoot;
+
+    public List<FavoriteItem> favoriteItems;
+
+    private GameObject uiItem;
+
+    private eAppManager appmanager;
+
+    private string favoritePath;
+
+    public FAVORITEDATA.DATA _data;
+
+    private xml _xml;
+
+    private ImageTargetBehaviour[] sceneTarget;
+
+    private void Start()
+    {
+        this._data = new FAVORITEDATA.DATA();
+        this._data.item = new List<FAVORITEDATA.ITEM>();
+        this.uiItem = (GameObject)Resources.Load("Prefabs/FavItem");
+        this.appmanager = (eAppManager)FindObjectOfType(typeof(eAppManager));
+        this._xml = base.GetComponent<xml>();
+        // Depends on an eAppManager in the scene; without one, Start throws.
+        this.favoritePath = this.appmanager.GetProbjectPath();
+        // Runs last so that _xml and favoritePath are set before loading.
+        this.LoadFavoriteItem();
+    }
+
+    public int GetFavoriteNum()
+    {
+        if (this.favoriteItems != null)
+        {
+            return this.favoriteItems.Count;
+        }
+        return 0;
+    }
+
+    public void AddFavoriteItem(GameObject target)
+    {
+        if (target != null && !this.isInFavoriteList(target))
+        {
+            if (this.favoriteItems == null)
+            {
+                this.favoriteItems = new List<FavoriteItem>();
+            }
+            FavoriteItem fav = new FavoriteItem();
+            fav.go = target;
+            this.favoriteItems.Add(fav);
+            string tn = target.GetComponent<ImageTargetBehaviour>().ImageTarget.Name;
+            string tt = target.GetComponent<eImageTarget>().targetTexture;
+            // The date uses the current culture's format, so stored strings differ between
+            // devices.
+            string tda = DateTime.Now.ToString();
+            FAVORITEDATA.ITEM it = new FAVORITEDATA.ITEM();
+            it.Name = tn;
+            it.Date = tda;
+            it.Background = tt;
+            // Only updates the in-memory data; it is not saved here.
+            this._data.item.Add(it);
+        }
+    }
+
+    public void Test(int i)
+    {
+        Debug.LogError(i);
+    }
+
+    private void LoadFavoriteItem()
+    {
+        this.sceneTarget = (ImageTargetBehaviour[])FindObjectsOfType(typeof(ImageTargetBehaviour));
+        if (this.useSceneTarget)
+        {
+            // Uses the inspector list. Each target needs a Renderer, and the prefab needs its Text
+            // children at child indices 2 and 3.
+            for (int i = 0; i < this.favoriteItems.Count; i++)
+            {
+                GameObject go = Instantiate(uiItem) as GameObject;
+                Texture tex = this.favoriteItems[i].go.GetComponent<Renderer>().material.mainTexture;
+                go.GetComponentInChildren<RawImage>().texture = tex;
+                go.GetComponent<eFavoriteItem>().InitLocalItem(i, this);
+                go.transform.GetChild(2).GetComponent<Text>().text = this.favoriteItems[i].itemName;
+                go.transform.GetChild(3).GetComponent<Text>().text = this.favoriteItems[i].itemDescription;
+                go.transform.SetParent(this.uiRoot.transform);
+                go.transform.localPosition = Vector3.zero;
+                go.transform.localScale = new Vector3(1, 1, 1);
+            }
+        }
+        else
+        {
+            // Replaces any favourites held in memory. The loaded XML entries are not turned into
+            // favourite items here.
+            this.favoriteItems = new List<FavoriteItem>();
+            if (Application.platform == RuntimePlatform.WindowsEditor)
+            {
+                this._data = (this._xml.Load(this.favoritePath + "/DATA/Favorite/favorite.xml", typeof(FAVORITEDATA.DATA)) as FAVORITEDATA.DATA);
+            }
+            else
+            {
+                this._data = (this._xml.Load(Application.persistentDataPath + "/Favorite/favorite.xml", typeof(FAVORITEDATA.DATA)) as FAVORITEDATA.DATA);
+            }
+        }
+    }
+
+    public bool isInFavoriteList(GameObject tar)
+    {
+        // Throws if favoriteItems is null, which AddFavoriteItem reaches only after its own null
+        // check.
+        for (int i = 0; i < this.favoriteItems.Count; i++)
+        {
+            if (tar.Equals(this.favoriteItems[i].go))
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    public void OnFavoriteItem(int id)
+    {
+        this.favoriteItems[id].go.GetComponent<eImageTarget>().OnTrackingFound(true);
+    }
+
+    private GameObject GetImageTarget(string tarname)
+    {
+        for (int i = 0; i < this.sceneTarget.Length; i++)
+        {
+            if (tarname.Equals(sceneTarget[i].ImageTarget.Name))
+            {
+                return sceneTarget[i].gameObject;
+            }
+        }
+        return null;
+    }
+}
+
+[Serializable]
+public class FavoriteItem
+{
+    public GameObject go;
+
+    public string itemName;
+
+    public string itemDescription;
+}
