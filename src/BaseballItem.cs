@@ -7,3 +7,7 @@ public delegate void AddItem();
 public enum BaseBallStatus{
 	VotedOut,HittingBall,OnTheScreen,Destroy
 }
+
+// Type of Baseball.axisType; no members, since nothing reads its value.
+public enum AxisType{
+}

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
@@ -115,6 +116,7 @@ public class eLoadFavoriteItemImage : MonoBehaviour
 
             if(imgObject != null)
             {
+                imgObject.GetComponentInChildren<RawImage>().texture = imgData.texture;
             }
             Destroy(gameObject);
         }

@@ -92,13 +92,13 @@ public class OpenWebView : MonoBehaviour
     }
 
 	/// <summary>
-	/// Only the button mode is stored. _isOpen stays false here, so OnGUI draws nothing after this
-	/// call.
+	/// Opens the page and shows OnGUI's button bar, with all buttons or only close.
 	/// </summary>
 	public void Open(string url, bool allbutton)
 	{
         _allButton = allbutton;
-        
+        _isOpen = true;
+        Application.OpenURL(url);
 	}
 
 	public void Hide()

@@ -53,7 +53,7 @@ public class eAnimationEvent : MonoBehaviour
 						if (events [index].monoScript [i].method.Length > 0 && events [index].monoScript [i].method.Length > events [index].monoScript [i].methodSelect) {
 							// The MonoMsgMod value decides whether the message carries no
 							// argument, the bool parameter or the int parameter.
-							if (events [index].monoScript [i].monoMod == ACTIONDATA.MonoMsgMod.None) {
+							if (events [index].monoScript [i].monoMod == ACTIONDATA.MonoMsgMod.No_Parameters) {
 								m.SendMessage (events [index].monoScript [i].method [events [index].monoScript [i].methodSelect]);
 							} else if (events [index].monoScript [i].monoMod == ACTIONDATA.MonoMsgMod.Boolean) {
 								m.SendMessage (events [index].monoScript [i].method [events [index].monoScript [i].methodSelect], events [index].monoScript [i].boolParameters);

@@ -20,6 +20,7 @@ public class eButton : MonoBehaviour {
             {
                 webView = (OpenWebView)FindObjectOfType(typeof(OpenWebView));
             }
+            webView.Open(webUrl, true);
         }
 
         if (monoScript.Count > 0)
@@ -34,7 +35,7 @@ public class eButton : MonoBehaviour {
                     if (monoScript[i].method.Length > 0 && monoScript[i].method.Length > monoScript[i].methodSelect)
                     {
                         // A monoMod other than these three sends nothing.
-                        if (monoScript[i].monoMod == ACTIONDATA.MonoMsgMod.Void)
+                        if (monoScript[i].monoMod == ACTIONDATA.MonoMsgMod.No_Parameters)
                         {
                             mono.SendMessage(monoScript[i].method[monoScript[i].methodSelect]);
                         }

@@ -2,8 +2,8 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using UIDATA;
-using ACTIONDATA;
+using static UIDATA;
+using static ACTIONDATA;
 
 /// <summary>
 /// Drives one group of buttons in one of two modes: child 3D buttons animated by scale, or
@@ -90,7 +90,7 @@ public class eButtonManager : MonoBehaviour
                     h = 0;
                     // A style outside the three handled leaves the width at 0, which gives a
                     // zero-width rect.
-                    if(uiSkin.button[i].widthStyle == ButtonStyle.UseSystemSize)
+                    if(uiSkin.button[i].widthStyle == ButtonStyle.Default)
                     {
                         w = uiSkin.button[i].width;
                     }
@@ -103,7 +103,7 @@ public class eButtonManager : MonoBehaviour
                         w = uiSkin.button[i].width * Screen.height;
                     }
 
-                    if (uiSkin.button[i].heightStyle == ButtonStyle.UseSystemSize)
+                    if (uiSkin.button[i].heightStyle == ButtonStyle.Default)
                     {
                         h = uiSkin.button[i].height;
                     }
@@ -156,7 +156,7 @@ public class eButtonManager : MonoBehaviour
                                 if (uiSkin.button[i].pushMono[j].method.Length > 0 && uiSkin.button[i].pushMono[j].method.Length > uiSkin.button[i].pushMono[j].methodSelect)
                                 {
                                     // A mode outside the three handled sends nothing.
-                                    if (uiSkin.button[i].pushMono[j].monoMod == ACTIONDATA.MonoMsgMod.NonParameter)
+                                    if (uiSkin.button[i].pushMono[j].monoMod == ACTIONDATA.MonoMsgMod.No_Parameters)
                                     {
                                         mb.SendMessage(uiSkin.button[i].pushMono[j].method[uiSkin.button[i].pushMono[j].methodSelect]);
                                     }

@@ -7,7 +7,7 @@ using Vuforia;
 using System.Security.Cryptography;
 using UnityEngine;
 using UnityEngine.UI;
-using DATASET;
+using static DATASET;
 
 
 /// <summary>
@@ -172,7 +172,7 @@ public class eDataSetManager : MonoBehaviour
                     this.dataUrl.Add(this.dataset.data[j]); //数据文件dat
                     GameObject lo = new GameObject();
                     lo.AddComponent<eLoadDataSet>();
-                    lo.GetComponent<eLoadDataSet>().LoadDataSet(this.dataset.json[j], this.dataProgress.Count - 1, true, j, this);
+                    lo.GetComponent<eLoadDataSet>().LoadDataSet(this.dataset.json[j], this.dataProgress.Count - 1, true, this.userData.node.Count - 1, this);
                 }
                 else
                 {
@@ -186,7 +186,7 @@ public class eDataSetManager : MonoBehaviour
                         this.dataUrl.Add(this.dataset.data[j]); //数据文件dat
                         GameObject lo = new GameObject();
                         lo.AddComponent<eLoadDataSet>();
-                        lo.GetComponent<eLoadDataSet>().LoadDataSet(this.dataset.json[j], this.dataProgress.Count - 1, true, j, this);
+                        lo.GetComponent<eLoadDataSet>().LoadDataSet(this.dataset.json[j], this.dataProgress.Count - 1, true, u, this);
                     }
                 }
             }

@@ -222,7 +222,7 @@ public class eImageTarget : MonoBehaviour {
 
 			imageTargetManager.OnImageTargetCloseButtonUI(false);
 			OpenTargetUI();
-		}else if(targetMode == TARGETDATA.TargetMode.Texture){
+		}else if(targetMode == TARGETDATA.TargetMode.Local){
 			mFavoriteTarget = fav;
 			if(!mTargetFound){
 				mTargetFound = true;

@@ -37,6 +37,7 @@ public class eImageTargetManager : MonoBehaviour {
 	}
 	
 	public void OneRecognition(bool val){
+		recognition.OnRecognition(val);
 	}
 
 	/// <summary>
