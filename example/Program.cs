@@ -278,9 +278,9 @@ public static class SceneBuilder
     /// <summary>A one-finger tap: pressed in one frame, lifted in the next.</summary>
     public static void Tap(float x, float y)
     {
-        Host.SetTouches(new Touch { position = new Vector2(x, y), phase = TouchPhase.Began, tapCount = 1 });
+        Host.SetTouches(new Touch { position = new Vector2(x, y), phase = TouchPhase.Began });
         Host.Step();
-        Host.SetTouches(new Touch { position = new Vector2(x, y), phase = TouchPhase.Ended, tapCount = 1 });
+        Host.SetTouches(new Touch { position = new Vector2(x, y), phase = TouchPhase.Ended });
         Host.Step();
     }
 
