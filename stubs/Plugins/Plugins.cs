@@ -9,7 +9,7 @@ public class MediaPlayerCtrl : MonoBehaviour
 {
     public enum MEDIAPLAYER_STATE { NOT_READY, READY, END, PLAYING, PAUSED, STOPPED, ERROR }
 
-    public string m_strFileName = "";   // a path or file:// URL; a relative name is under StreamingAssets
+    public string m_strFileName = "";   // a path or file:// URL
     public bool m_bAutoPlay = true;
     public bool m_bFullScreen;
     public GameObject pasue;            // the pause overlay
@@ -22,17 +22,16 @@ public class MediaPlayerCtrl : MonoBehaviour
     {
         string path = m_strFileName ?? "";
         if (path.StartsWith("file://", StringComparison.OrdinalIgnoreCase)) path = path.Substring(7);
-        else if (!Path.IsPathRooted(path)) path = Path.Combine(Application.dataPath, "StreamingAssets", path);
         if (!File.Exists(path)) { m_CurrentState = MEDIAPLAYER_STATE.ERROR; return; }
         m_CurrentState = MEDIAPLAYER_STATE.READY;
         m_VideoTexture = new Texture2D(1, 1);
         if (m_bAutoPlay) Play();
     }
 
-    public MEDIAPLAYER_STATE GetCurrentState() { return m_CurrentState; }
+    public MEDIAPLAYER_STATE GetCurrentState() => m_CurrentState;
 
-    // Percent of the video buffered: a local file is all there once loaded.
-    public int GetCurrentSeekPercent() { return m_VideoTexture != null ? 100 : 0; }
+    // Percent buffered: a local file is all there once loaded.
+    public int GetCurrentSeekPercent() => m_VideoTexture != null ? 100 : 0;
 
     public void Play()
     {
@@ -59,9 +58,9 @@ public class MediaPlayerCtrl : MonoBehaviour
         if (m_VideoTexture != null) SeekPosition = iSeek;
     }
 
-    public void ShowUI(GameObject ui, bool show) { ui.SetActive(show); }
+    public void ShowUI(GameObject ui, bool show) => ui.SetActive(show);
 
-    public Texture2D GetVideoTexture() { return m_VideoTexture; }
+    public Texture2D GetVideoTexture() => m_VideoTexture;
 
     internal void ReachEnd()
     {
@@ -72,8 +71,8 @@ public class MediaPlayerCtrl : MonoBehaviour
 // Host controls: a playing video reaching its end.
 public static class PluginHost
 {
-    public static void ReachEnd(MediaPlayerCtrl player) { player.ReachEnd(); }
-    public static void ReachEnd(VideoPlaybackBehaviour video) { video.VideoPlayer.ReachEnd(); }
+    public static void ReachEnd(MediaPlayerCtrl player) => player.ReachEnd();
+    public static void ReachEnd(VideoPlaybackBehaviour video) => video.VideoPlayer.ReachEnd();
 }
 
 public class SavedIOSPhotosAlbum : MonoBehaviour { }
@@ -100,7 +99,7 @@ namespace Umeng
 
     public class GA : Analytics
     {
-        public static readonly List<string> StartedLevels = new List<string>();
+        public static readonly List<string> StartedLevels = new();
 
         public static void StartLevel(string level)
         {

@@ -11,10 +11,9 @@ namespace Vuforia
     public class CameraDevice
     {
         public enum CameraDirection { CAMERA_DEFAULT, CAMERA_BACK, CAMERA_FRONT }
-        public enum FocusMode { FOCUS_MODE_NORMAL, FOCUS_MODE_TRIGGERAUTO, FOCUS_MODE_CONTINUOUSAUTO, FOCUS_MODE_INFINITY, FOCUS_MODE_MACRO }
+        public enum FocusMode { FOCUS_MODE_NORMAL, FOCUS_MODE_TRIGGERAUTO, FOCUS_MODE_CONTINUOUSAUTO }
 
-        internal static CameraDevice sInstance = new CameraDevice();
-        public static CameraDevice Instance { get { return sInstance; } }
+        public static CameraDevice Instance { get; internal set; } = new();
 
         // The app starts with the back camera initialised and running.
         CameraDirection mDirection = CameraDirection.CAMERA_BACK;
@@ -22,9 +21,9 @@ namespace Vuforia
         public bool IsStarted { get; private set; } = true;
         public FocusMode CurrentFocusMode { get; private set; } = FocusMode.FOCUS_MODE_NORMAL;
 
-        public CameraDirection GetCameraDirection() { return mDirection; }
+        public CameraDirection GetCameraDirection() => mDirection;
 
-        // Fails for a direction the host made fail; the direction is kept from the last success.
+        // Fails for a direction the host made fail, keeping the last direction.
         public bool Init(CameraDirection direction)
         {
             if (VuforiaHost.FailingDirections.Contains(direction)) return false;
@@ -36,12 +35,11 @@ namespace Vuforia
         public bool Deinit()
         {
             bool was = mInitialized;
-            mInitialized = false;
-            IsStarted = false;
+            mInitialized = IsStarted = false;
             return was;
         }
 
-        public bool Start() { IsStarted = mInitialized; return IsStarted; }
+        public bool Start() => IsStarted = mInitialized;
 
         public bool Stop()
         {
@@ -56,22 +54,15 @@ namespace Vuforia
     public static class VuforiaRuntimeUtilities
     {
         // Play mode is the Unity editor; on a phone it is false.
-        public static bool IsPlayMode() { return Application.platform == RuntimePlatform.WindowsEditor; }
+        public static bool IsPlayMode() => Application.platform == RuntimePlatform.WindowsEditor;
     }
 
-    public class VuforiaUnity
-    {
-        public enum StorageType { STORAGE_APP, STORAGE_APPRESOURCE, STORAGE_ABSOLUTE }
-    }
+    public class VuforiaUnity { public enum StorageType { STORAGE_ABSOLUTE } }
 
     public interface Trackable { string Name { get; } }
     public interface ImageTarget : Trackable { }
 
-    class ImageTargetData : ImageTarget
-    {
-        public string Name { get; }
-        public ImageTargetData(string name) { Name = name; }
-    }
+    class ImageTargetData(string name) : ImageTarget { public string Name { get; } = name; }
 
     public interface ITrackableEventHandler
     {
@@ -80,21 +71,18 @@ namespace Vuforia
 
     public class TrackableBehaviour : MonoBehaviour
     {
-        public enum Status { UNKNOWN, UNDEFINED, NOT_FOUND, DETECTED, TRACKED, EXTENDED_TRACKED }
+        public enum Status { UNKNOWN, NOT_FOUND, DETECTED, TRACKED, EXTENDED_TRACKED }
 
         // Every trackable behaviour made, in order, so inactive ones are found too.
-        static readonly List<TrackableBehaviour> sAll = new List<TrackableBehaviour>();
+        static readonly List<TrackableBehaviour> sAll = new();
 
-        protected Trackable mTrackable;
-        protected string mTrackableName = "";
         Status mStatus = Status.UNKNOWN;
-        readonly List<ITrackableEventHandler> mHandlers = new List<ITrackableEventHandler>();
+        readonly List<ITrackableEventHandler> mHandlers = new();
 
         public TrackableBehaviour() { sAll.Add(this); }
 
-        public Trackable Trackable { get { return mTrackable; } }
-        public string TrackableName { get { return mTrackableName; } }
-        public Status CurrentStatus { get { return mStatus; } }
+        public Trackable Trackable { get; protected set; }
+        public string TrackableName { get; protected set; } = "";
 
         public void RegisterTrackableEventHandler(ITrackableEventHandler handler) { mHandlers.Add(handler); }
 
@@ -123,15 +111,15 @@ namespace Vuforia
     {
         Vector2 mSize;
 
-        public ImageTarget ImageTarget { get { return mTrackable as ImageTarget; } }
-        public Vector2 GetSize() { return mSize; }
+        public ImageTarget ImageTarget => Trackable as ImageTarget;
+        public Vector2 GetSize() => mSize;
 
-        // For data-set loading and for scene builders placing a target by hand.
+        // Also for scene builders placing a target by hand.
         public void SetNameAndSize(string name, Vector2 size)
         {
-            mTrackableName = name;
+            TrackableName = name;
             mSize = size;
-            mTrackable = new ImageTargetData(name);
+            Trackable = new ImageTargetData(name);
         }
     }
 
@@ -139,27 +127,15 @@ namespace Vuforia
 
     public class DataSet
     {
-        readonly List<Trackable> mTrackables = new List<Trackable>();
-        internal readonly List<ImageTargetBehaviour> mBehaviours = new List<ImageTargetBehaviour>();
+        internal readonly List<ImageTargetBehaviour> mBehaviours = new();
 
-        static string Resolve(string path, VuforiaUnity.StorageType type)
-        {
-            if (type == VuforiaUnity.StorageType.STORAGE_APP) return Path.Combine(Application.persistentDataPath, path);
-            if (type == VuforiaUnity.StorageType.STORAGE_APPRESOURCE) return Path.Combine(Application.dataPath, "StreamingAssets", path);
-            return path;
-        }
-
-        public static bool Exists(string path, VuforiaUnity.StorageType type)
-        {
-            string xml = Resolve(path, type);
-            return File.Exists(xml) && File.Exists(Path.ChangeExtension(xml, ".dat"));
-        }
+        public static bool Exists(string path, VuforiaUnity.StorageType type) => File.Exists(path) && File.Exists(Path.ChangeExtension(path, ".dat"));
 
         // Each <ImageTarget name="…" size="w h"/> becomes an inactive GameObject with its behaviour.
         public bool Load(string path, VuforiaUnity.StorageType type)
         {
             if (!Exists(path, type)) return false;
-            foreach (XElement e in XDocument.Load(Resolve(path, type)).Descendants("ImageTarget"))
+            foreach (XElement e in XDocument.Load(path).Descendants("ImageTarget"))
             {
                 string name = (string)e.Attribute("name");
                 string[] size = ((string)e.Attribute("size")).Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -169,12 +145,11 @@ namespace Vuforia
                 b.SetNameAndSize(name, new Vector2(float.Parse(size[0], CultureInfo.InvariantCulture),
                                                    float.Parse(size[1], CultureInfo.InvariantCulture)));
                 mBehaviours.Add(b);
-                mTrackables.Add(b.Trackable);
             }
             return true;
         }
 
-        public bool Contains(Trackable trackable) { return trackable != null && mTrackables.Contains(trackable); }
+        public bool Contains(Trackable trackable) => trackable != null && mBehaviours.Exists(b => b.Trackable == trackable);
     }
 
     public abstract class Tracker
@@ -189,7 +164,7 @@ namespace Vuforia
         // Vuforia starts the object tracker with the app.
         public ObjectTracker() { IsActive = true; }
 
-        public DataSet CreateDataSet() { return new DataSet(); }
+        public DataSet CreateDataSet() => new DataSet();
 
         public bool ActivateDataSet(DataSet dataSet)
         {
@@ -198,35 +173,33 @@ namespace Vuforia
             return true;
         }
 
-        public override bool Start() { IsActive = true; return true; }
+        public override bool Start() => IsActive = true;
         public override void Stop() { IsActive = false; }
     }
 
     public class StateManager
     {
-        public IEnumerable<TrackableBehaviour> GetTrackableBehaviours() { return TrackableBehaviour.Live(); }
+        public IEnumerable<TrackableBehaviour> GetTrackableBehaviours() => TrackableBehaviour.Live();
     }
 
     public class TrackerManager
     {
-        internal static TrackerManager sInstance = new TrackerManager();
-        public static TrackerManager Instance { get { return sInstance; } }
+        public static TrackerManager Instance { get; internal set; } = new();
 
-        internal readonly ObjectTracker mObjectTracker = new ObjectTracker();
-        readonly StateManager mStateManager = new StateManager();
+        internal readonly ObjectTracker mObjectTracker = new();
+        readonly StateManager mStateManager = new();
 
-        public T GetTracker<T>() where T : Tracker { return mObjectTracker as T; }
-        public StateManager GetStateManager() { return mStateManager; }
+        public T GetTracker<T>() where T : Tracker => mObjectTracker as T;
+        public StateManager GetStateManager() => mStateManager;
     }
 
     // Host controls: the stand-in phone's camera.
     public static class VuforiaHost
     {
-        // Camera directions whose Init fails.
-        public static readonly HashSet<CameraDevice.CameraDirection> FailingDirections = new HashSet<CameraDevice.CameraDirection>();
+        public static readonly HashSet<CameraDevice.CameraDirection> FailingDirections = new();
 
-        // The camera sees (DETECTED/TRACKED/EXTENDED_TRACKED) or loses (NOT_FOUND) every target of
-        // that name, active or not, while the tracker runs. True when some enabled target took it.
+        // While the tracker runs, the camera sees or loses (NOT_FOUND) every target of that name,
+        // active or not; true when an enabled one took it.
         public static bool SetStatus(string targetName, TrackableBehaviour.Status status)
         {
             bool taken = false;
@@ -240,17 +213,14 @@ namespace Vuforia
         public static void Reset()
         {
             FailingDirections.Clear();
-            CameraDevice.sInstance = new CameraDevice();
-            TrackerManager.sInstance = new TrackerManager();
+            CameraDevice.Instance = new CameraDevice();
+            TrackerManager.Instance = new TrackerManager();
             TrackableBehaviour.ClearAll();
         }
     }
 }
 
-public static class InputController
-{
-    public static bool GUIInput;
-}
+public static class InputController { public static bool GUIInput; }
 
 public class VideoPlayerHelper
 {
@@ -261,11 +231,12 @@ public class VideoPlayerHelper
 
     internal VideoPlayerHelper(VideoPlaybackBehaviour owner) { mOwner = owner; }
 
-    public MediaState GetStatus() { return mState; }
+    public MediaState GetStatus() => mState;
 
-    // READY when the file at the owner's m_path (a path or a file:// URL) is there, else ERROR.
+    // Until ready: READY when the file at the owner's m_path (a path or a file:// URL) is there, else ERROR.
     internal void Load()
     {
+        if (mState != MediaState.NOT_READY && mState != MediaState.ERROR) return;
         string path = mOwner.m_path ?? "";
         if (path.StartsWith("file://", StringComparison.OrdinalIgnoreCase)) path = path.Substring(7);
         mState = File.Exists(path) ? MediaState.READY : MediaState.ERROR;
@@ -273,7 +244,7 @@ public class VideoPlayerHelper
 
     public bool Play(bool fullScreen, float seekPosition)
     {
-        if (mState == MediaState.NOT_READY || mState == MediaState.ERROR) Load();
+        Load();
         if (mState == MediaState.ERROR) return false;
         mState = fullScreen ? MediaState.PLAYING_FULLSCREEN : MediaState.PLAYING;
         return true;
@@ -283,13 +254,6 @@ public class VideoPlayerHelper
     {
         if (mState != MediaState.PLAYING) return false;
         mState = MediaState.PAUSED;
-        return true;
-    }
-
-    public bool Stop()
-    {
-        if (mState == MediaState.NOT_READY || mState == MediaState.READY || mState == MediaState.ERROR) return false;
-        mState = MediaState.STOPPED;
         return true;
     }
 
@@ -314,11 +278,7 @@ public class VideoPlaybackBehaviour : MonoBehaviour
         }
     }
 
-    public VideoPlayerHelper.MediaState CurrentState { get { return VideoPlayer.GetStatus(); } }
+    public VideoPlayerHelper.MediaState CurrentState => VideoPlayer.GetStatus();
 
-    void OnEnable()
-    {
-        VideoPlayerHelper.MediaState s = VideoPlayer.GetStatus();
-        if (s == VideoPlayerHelper.MediaState.NOT_READY || s == VideoPlayerHelper.MediaState.ERROR) VideoPlayer.Load();
-    }
+    void OnEnable() => VideoPlayer.Load();
 }

@@ -7,205 +7,191 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public class AndroidJavaException(string message) : Exception(message) { }
+
+public class AndroidJavaObject
 {
-    public class AndroidJavaException : Exception
+    internal readonly Phone.JavaClass javaClass;
+    internal readonly bool isClass;
+    internal readonly Dictionary<string, object> fields = new();
+
+    internal AndroidJavaObject(Phone.JavaClass c, bool isClass) { javaClass = c; this.isClass = isClass; }
+
+    public AndroidJavaObject(string className, params object[] args) : this(Phone.Find(className), false)
     {
-        public AndroidJavaException(string message) : base(message) { }
+        string[] ctor = javaClass.Ctor;
+        if (ctor == null || ctor.Length != args.Length) throw Phone.Missing(javaClass, "<init>");
+        for (int i = 0; i < args.Length; i++) fields[ctor[i]] = args[i];
     }
 
-    public class AndroidJavaObject
+    public void Call(string methodName, params object[] args) => Invoke(methodName, args);
+    public T Call<T>(string methodName, params object[] args) => (T)Invoke(methodName, args);
+    public void CallStatic(string methodName, params object[] args) => InvokeStatic(methodName, args);
+    public T CallStatic<T>(string methodName, params object[] args) => (T)InvokeStatic(methodName, args);
+
+    public T GetStatic<T>(string fieldName) =>
+        javaClass.StaticFields.TryGetValue(fieldName, out Func<object> f) ? (T)f() : throw Phone.Missing(javaClass, fieldName);
+
+    public void Set<T>(string fieldName, T val)
     {
-        internal readonly Phone.JavaClass javaClass;
-        internal readonly bool isClass;
-        internal readonly Dictionary<string, object> fields = new Dictionary<string, object>();
-
-        internal AndroidJavaObject(Phone.JavaClass c, bool isClass) { javaClass = c; this.isClass = isClass; }
-
-        public AndroidJavaObject(string className, params object[] args) : this(Phone.Find(className), false)
-        {
-            string[] ctor = javaClass.Ctor;
-            if (ctor == null || ctor.Length != args.Length) throw Phone.Missing(javaClass, "<init>", args);
-            for (int i = 0; i < args.Length; i++) fields[ctor[i]] = args[i];
-        }
-
-        public void Call(string methodName, params object[] args) => Invoke(methodName, args);
-        public T Call<T>(string methodName, params object[] args) => (T)Invoke(methodName, args);
-        public void CallStatic(string methodName, params object[] args) => InvokeStatic(methodName, args);
-        public T CallStatic<T>(string methodName, params object[] args) => (T)InvokeStatic(methodName, args);
-
-        public T GetStatic<T>(string fieldName) =>
-            javaClass.StaticFields.TryGetValue(fieldName, out Func<object> f) ? (T)f() : throw Phone.Missing(javaClass, fieldName, null);
-
-        public void Set<T>(string fieldName, T val) { Field(fieldName); fields[fieldName] = val; }
-        public T Get<T>(string fieldName) { Field(fieldName); return fields.TryGetValue(fieldName, out object v) ? (T)v : default(T); }
-
-        void Field(string fieldName)
-        {
-            if (isClass || !javaClass.Fields.Contains(fieldName)) throw Phone.Missing(javaClass, fieldName, null);
-        }
-
-        object Invoke(string methodName, object[] args)
-        {
-            if (isClass || !javaClass.Methods.TryGetValue(methodName + "/" + args.Length, out var m)) throw Phone.Missing(javaClass, methodName, args);
-            return m(this, args);
-        }
-
-        object InvokeStatic(string methodName, object[] args)
-        {
-            if (!javaClass.Statics.TryGetValue(methodName + "/" + args.Length, out var m)) throw Phone.Missing(javaClass, methodName, args);
-            return m(args);
-        }
+        if (isClass || !javaClass.Fields.Contains(fieldName)) throw Phone.Missing(javaClass, fieldName);
+        fields[fieldName] = val;
     }
 
-    public class AndroidJavaClass : AndroidJavaObject
+    object Invoke(string methodName, object[] args)
     {
-        public AndroidJavaClass(string className) : base(Phone.Find(className), true) { }
+        if (isClass || !javaClass.Methods.TryGetValue(methodName + "/" + args.Length, out var m)) throw Phone.Missing(javaClass, methodName);
+        return m(this, args);
     }
 
-    public static partial class Host
+    object InvokeStatic(string methodName, object[] args)
     {
-        /// <summary>The stand-in phone's storage root: its sdcard folder is PhoneRoot/sdcard.</summary>
-        public static string PhoneRoot = Path.Combine(Path.GetTempPath(), "standin-phone");
-        /// <summary>Whether the phone has WeChat installed.</summary>
-        public static bool WeChatInstalled = true;
-        /// <summary>Each share request the phone accepted, e.g. "WeChat SendMessageToWX$Req{...}".</summary>
-        public static readonly List<string> SharedRequests = new List<string>();
-        /// <summary>Each file the GetSdPath plug-in was asked to add to the photo album.</summary>
-        public static readonly List<string> RefreshedAlbumPaths = new List<string>();
+        if (!javaClass.Statics.TryGetValue(methodName + "/" + args.Length, out var m)) throw Phone.Missing(javaClass, methodName);
+        return m(args);
+    }
+}
+
+public class AndroidJavaClass : AndroidJavaObject
+{
+    public AndroidJavaClass(string className) : base(Phone.Find(className), true) { }
+}
+
+public static partial class Host
+{
+    // The stand-in phone's storage root: its sdcard folder is PhoneRoot/sdcard.
+    public static string PhoneRoot = Path.Combine(Path.GetTempPath(), "standin-phone");
+    // Each share request the phone accepted, e.g. "WeChat SendMessageToWX$Req{...}".
+    public static readonly List<string> SharedRequests = new();
+    // Each file the GetSdPath plug-in was asked to add to the photo album.
+    public static readonly List<string> RefreshedAlbumPaths = new();
+}
+
+// The stand-in phone's Java side: class name → constructor, fields, methods, static methods and static fields.
+internal static class Phone
+{
+    internal sealed class JavaClass
+    {
+        public string Name;
+        public string[] Ctor;   // the fields its arguments fill; null: no public constructor
+        public string[] Fields;
+        public readonly Dictionary<string, Func<AndroidJavaObject, object[], object>> Methods = new();
+        public readonly Dictionary<string, Func<object[], object>> Statics = new();
+        public readonly Dictionary<string, Func<object>> StaticFields = new();
     }
 
-    /// <summary>The stand-in phone's Java side: class name → constructor, fields, methods, static methods and static fields.</summary>
-    internal static class Phone
+    static readonly Dictionary<string, JavaClass> classes = new();
+    static AndroidJavaObject activity;
+
+    internal static JavaClass Find(string name) =>
+        classes.TryGetValue(name, out JavaClass c) ? c : throw new AndroidJavaException("java.lang.ClassNotFoundException: " + name);
+
+    internal static Exception Missing(JavaClass c, string member) => new AndroidJavaException(c.Name + " has no " + member);
+
+    static JavaClass Add(string name, string[] ctor = null, params string[] fields)
     {
-        internal sealed class JavaClass
-        {
-            public string Name;
-            public string[] Ctor;   // the fields the constructor's arguments fill, in order; null: no public constructor
-            public string[] Fields;
-            public readonly Dictionary<string, Func<AndroidJavaObject, object[], object>> Methods = new Dictionary<string, Func<AndroidJavaObject, object[], object>>();
-            public readonly Dictionary<string, Func<object[], object>> Statics = new Dictionary<string, Func<object[], object>>();
-            public readonly Dictionary<string, Func<object>> StaticFields = new Dictionary<string, Func<object>>();
-        }
-
-        static readonly Dictionary<string, JavaClass> classes = new Dictionary<string, JavaClass>();
-        static AndroidJavaObject activity;
-
-        internal static JavaClass Find(string name) =>
-            classes.TryGetValue(name, out JavaClass c) ? c : throw new AndroidJavaException("java.lang.ClassNotFoundException: " + name);
-
-        internal static Exception Missing(JavaClass c, string member, object[] args) =>
-            new AndroidJavaException((args == null ? "java.lang.NoSuchFieldError: " : "java.lang.NoSuchMethodError: ") + c.Name + "." + member
-                + (args == null ? "" : " with " + args.Length + " argument(s)"));
-
-        static JavaClass Add(string name, string[] ctor = null, params string[] fields)
-        {
-            var c = new JavaClass { Name = name, Ctor = ctor, Fields = fields };
-            classes[name] = c;
-            return c;
-        }
-
-        static readonly string[] NoArgs = new string[0];
-
-        static Phone()
-        {
-            JavaClass sd = Add("com.t.getsdpath.GetSdPath");
-            sd.Statics["GetSdcardPath/1"] = a => ReplyPath((string)a[0], "sdcard");
-            sd.Statics["GetDCIMPath/1"] = a => ReplyPath((string)a[0], "sdcard/DCIM");
-            sd.Statics["RefreshAlbum/1"] = a => { Debug.Log("Phone: album refreshed with " + a[0]); Host.RefreshedAlbumPaths.Add((string)a[0]); return null; };
-
-            Add("com.unity3d.player.UnityPlayer").StaticFields["currentActivity"] =
-                () => activity ?? (activity = new AndroidJavaObject(classes["com.unity3d.player.UnityPlayerActivity"], false));
-            JavaClass act = Add("com.unity3d.player.UnityPlayerActivity");
-            act.Methods["startActivity/1"] = (self, a) => { Debug.Log("Phone: startActivity " + Describe(a[0])); return null; };
-            act.Methods["getTitle/0"] = (self, a) => new AndroidJavaObject("java.lang.String", AppDomain.CurrentDomain.FriendlyName);
-            Add("java.lang.String", new[] { "value" });
-
-            JavaClass intent = Add("android.content.Intent", new[] { "action" });
-            intent.StaticFields["ACTION_SEND"] = () => "android.intent.action.SEND";
-            intent.StaticFields["EXTRA_SUBJECT"] = () => "android.intent.extra.SUBJECT";
-            intent.StaticFields["EXTRA_TEXT"] = () => "android.intent.extra.TEXT";
-            intent.StaticFields["FLAG_ACTIVITY_NEW_TASK"] = () => 0x10000000;
-            intent.Methods["setType/1"] = (self, a) => Put(self, "type", a[0]);
-            intent.Methods["putExtra/2"] = (self, a) => Put(self, (string)a[0], a[1]);
-            intent.Methods["setFlags/1"] = (self, a) => Put(self, "flags", a[0]);
-            intent.Statics["createChooser/2"] = a =>
-                Put(Put(new AndroidJavaObject("android.content.Intent", "android.intent.action.CHOOSER"), "android.intent.extra.INTENT", a[0]), "android.intent.extra.TITLE", a[1]);
-
-            // WeChat SDK
-            Add("com.tencent.mm.sdk.openapi.WXAPIFactory").Statics["createWXAPI/2"] =
-                a => Put(new AndroidJavaObject(classes["com.tencent.mm.sdk.openapi.IWXAPI"], false), "appId", a[1]);
-            JavaClass wx = Add("com.tencent.mm.sdk.openapi.IWXAPI");
-            wx.Methods["registerApp/1"] = (self, a) => Register(self, "WeChat");
-            wx.Methods["isWXAppInstalled/0"] = (self, a) => Host.WeChatInstalled;
-            wx.Methods["isWXAppSupportAPI/0"] = (self, a) => Host.WeChatInstalled;
-            wx.Methods["openWXApp/0"] = (self, a) => { Debug.Log("Phone: WeChat " + (Host.WeChatInstalled ? "opened" : "not installed")); return Host.WeChatInstalled; };
-            wx.Methods["sendReq/1"] = (self, a) => Share(self, "WeChat", a[0], Host.WeChatInstalled);
-            Add("com.tencent.mm.sdk.modelmsg.WXTextObject", new[] { "text" }, "text");
-            Add("com.tencent.mm.sdk.modelmsg.WXImageObject", new[] { "imageData" }, "imageData");
-            Add("com.tencent.mm.sdk.modelmsg.WXWebpageObject", new[] { "webpageUrl" }, "webpageUrl");
-            Add("com.tencent.mm.sdk.modelmsg.WXVideoObject", NoArgs, "videoUrl");
-            Add("com.tencent.mm.sdk.modelmsg.WXMediaMessage", new[] { "mediaObject" }, "mediaObject", "title", "description", "thumbData");
-            Add("com.tencent.mm.sdk.modelmsg.SendMessageToWX$Req", NoArgs, "transaction", "message", "scene");
-
-            // Weibo SDK
-            Add("com.sina.weibo.sdk.api.share.WeiboShareSDK").Statics["createWeiboAPI/2"] =
-                a => Put(new AndroidJavaObject(classes["com.sina.weibo.sdk.api.share.IWeiboShareAPI"], false), "appKey", a[1]);
-            JavaClass wb = Add("com.sina.weibo.sdk.api.share.IWeiboShareAPI");
-            wb.Methods["registerApp/0"] = (self, a) => Register(self, "Weibo");
-            wb.Methods["sendRequest/2"] = (self, a) => Share(self, "Weibo", a[1], true);
-            Add("com.sina.weibo.sdk.api.TextObject", NoArgs, "text");
-            Add("com.sina.weibo.sdk.api.ImageObject", NoArgs, "imageData");
-            Add("com.sina.weibo.sdk.api.WeiboMultiMessage", NoArgs, "textObject", "imageObject");
-            Add("com.sina.weibo.sdk.api.share.SendMultiMessageToWeiboRequest", NoArgs, "transaction", "multiMessage");
-        }
-
-        static AndroidJavaObject Put(AndroidJavaObject o, string key, object value)
-        {
-            o.fields[key] = value;
-            return o;
-        }
-
-        /// <summary>Answers as UnitySendMessage does: ReturePath(folder) sent at once to the GameObject named objectName.</summary>
-        static object ReplyPath(string objectName, string folder)
-        {
-            string path = Host.PhoneRoot + "/" + folder;
-            Directory.CreateDirectory(path);
-            GameObject go = GameObject.Find(objectName);
-            if (go == null) Debug.LogWarning("Phone: UnitySendMessage: object " + objectName + " not found");
-            else go.SendMessage("ReturePath", path);
-            return null;
-        }
-
-        static object Register(AndroidJavaObject api, string sdk)
-        {
-            api.fields["registered"] = true;
-            Debug.Log("Phone: " + sdk + " registered app " + (api.fields.TryGetValue("appId", out object id) ? id : api.fields["appKey"]));
-            return true;
-        }
-
-        /// <summary>A registered api accepts the request: it is logged with what it carries and recorded in Host.SharedRequests.</summary>
-        static object Share(AndroidJavaObject api, string sdk, object request, bool appThere)
-        {
-            bool accepted = api.fields.ContainsKey("registered") && appThere;
-            string text = sdk + " " + Describe(request);
-            Debug.Log("Phone: " + (accepted ? "shared " : "refused ") + text);
-            if (accepted) Host.SharedRequests.Add(text);
-            return accepted;
-        }
-
-        static string Describe(object v)
-        {
-            switch (v)
-            {
-                case null: return "null";
-                case string s: return "\"" + s + "\"";
-                case byte[] b: return b.Length + " bytes";
-                case AndroidJavaObject o:
-                    string n = o.javaClass.Name.Substring(o.javaClass.Name.LastIndexOf('.') + 1);
-                    return n + "{" + string.Join(", ", o.fields.Select(f => f.Key + "=" + Describe(f.Value))) + "}";
-                default: return v.ToString();
-            }
-        }
+        var c = new JavaClass { Name = name, Ctor = ctor, Fields = fields };
+        classes[name] = c;
+        return c;
     }
+
+    static readonly string[] NoArgs = new string[0];
+
+    static Phone()
+    {
+        JavaClass sd = Add("com.t.getsdpath.GetSdPath");
+        sd.Statics["GetSdcardPath/1"] = a => ReplyPath((string)a[0], "sdcard");
+        sd.Statics["GetDCIMPath/1"] = a => ReplyPath((string)a[0], "sdcard/DCIM");
+        sd.Statics["RefreshAlbum/1"] = a => { Debug.Log("Phone: album refreshed with " + a[0]); Host.RefreshedAlbumPaths.Add((string)a[0]); return null; };
+
+        Add("com.unity3d.player.UnityPlayer").StaticFields["currentActivity"] =
+            () => activity ?? (activity = new AndroidJavaObject(classes["com.unity3d.player.UnityPlayerActivity"], false));
+        JavaClass act = Add("com.unity3d.player.UnityPlayerActivity");
+        act.Methods["startActivity/1"] = (self, a) => { Debug.Log("Phone: startActivity " + Describe(a[0])); return null; };
+        act.Methods["getTitle/0"] = (self, a) => new AndroidJavaObject("java.lang.String", AppDomain.CurrentDomain.FriendlyName);
+        Add("java.lang.String", new[] { "value" });
+
+        JavaClass intent = Add("android.content.Intent", new[] { "action" });
+        intent.StaticFields["ACTION_SEND"] = () => "android.intent.action.SEND";
+        intent.StaticFields["EXTRA_SUBJECT"] = () => "android.intent.extra.SUBJECT";
+        intent.StaticFields["EXTRA_TEXT"] = () => "android.intent.extra.TEXT";
+        intent.StaticFields["FLAG_ACTIVITY_NEW_TASK"] = () => 0x10000000;
+        intent.Methods["setType/1"] = (self, a) => Put(self, "type", a[0]);
+        intent.Methods["putExtra/2"] = (self, a) => Put(self, (string)a[0], a[1]);
+        intent.Methods["setFlags/1"] = (self, a) => Put(self, "flags", a[0]);
+        intent.Statics["createChooser/2"] = a =>
+            Put(Put(new AndroidJavaObject("android.content.Intent", "android.intent.action.CHOOSER"), "android.intent.extra.INTENT", a[0]), "android.intent.extra.TITLE", a[1]);
+
+        // WeChat SDK
+        Add("com.tencent.mm.sdk.openapi.WXAPIFactory").Statics["createWXAPI/2"] =
+            a => Put(new AndroidJavaObject(classes["com.tencent.mm.sdk.openapi.IWXAPI"], false), "app", a[1]);
+        JavaClass wx = Add("com.tencent.mm.sdk.openapi.IWXAPI");
+        wx.Methods["registerApp/1"] = (self, a) => Register(self, "WeChat");
+        wx.Methods["isWXAppInstalled/0"] = (self, a) => true;
+        wx.Methods["isWXAppSupportAPI/0"] = (self, a) => true;
+        wx.Methods["openWXApp/0"] = (self, a) => { Debug.Log("Phone: WeChat opened"); return true; };
+        wx.Methods["sendReq/1"] = (self, a) => Share(self, "WeChat", a[0]);
+        Add("com.tencent.mm.sdk.modelmsg.WXTextObject", new[] { "text" }, "text");
+        Add("com.tencent.mm.sdk.modelmsg.WXImageObject", new[] { "imageData" }, "imageData");
+        Add("com.tencent.mm.sdk.modelmsg.WXWebpageObject", new[] { "webpageUrl" }, "webpageUrl");
+        Add("com.tencent.mm.sdk.modelmsg.WXVideoObject", NoArgs, "videoUrl");
+        Add("com.tencent.mm.sdk.modelmsg.WXMediaMessage", new[] { "mediaObject" }, "mediaObject", "title", "description", "thumbData");
+        Add("com.tencent.mm.sdk.modelmsg.SendMessageToWX$Req", NoArgs, "transaction", "message", "scene");
+
+        // Weibo SDK
+        Add("com.sina.weibo.sdk.api.share.WeiboShareSDK").Statics["createWeiboAPI/2"] =
+            a => Put(new AndroidJavaObject(classes["com.sina.weibo.sdk.api.share.IWeiboShareAPI"], false), "app", a[1]);
+        JavaClass wb = Add("com.sina.weibo.sdk.api.share.IWeiboShareAPI");
+        wb.Methods["registerApp/0"] = (self, a) => Register(self, "Weibo");
+        wb.Methods["sendRequest/2"] = (self, a) => Share(self, "Weibo", a[1]);
+        Add("com.sina.weibo.sdk.api.TextObject", NoArgs, "text");
+        Add("com.sina.weibo.sdk.api.ImageObject", NoArgs, "imageData");
+        Add("com.sina.weibo.sdk.api.WeiboMultiMessage", NoArgs, "textObject", "imageObject");
+        Add("com.sina.weibo.sdk.api.share.SendMultiMessageToWeiboRequest", NoArgs, "transaction", "multiMessage");
+    }
+
+    static AndroidJavaObject Put(AndroidJavaObject o, string key, object value)
+    {
+        o.fields[key] = value;
+        return o;
+    }
+
+    // As UnitySendMessage: ReturePath(folder) sent at once to the object named objectName.
+    static object ReplyPath(string objectName, string folder)
+    {
+        string path = Host.PhoneRoot + "/" + folder;
+        Directory.CreateDirectory(path);
+        GameObject go = GameObject.Find(objectName);
+        if (go == null) Debug.LogWarning("Phone: UnitySendMessage: object " + objectName + " not found");
+        else go.SendMessage("ReturePath", path);
+        return null;
+    }
+
+    static object Register(AndroidJavaObject api, string sdk)
+    {
+        api.fields["registered"] = true;
+        Debug.Log("Phone: " + sdk + " registered app " + api.fields["app"]);
+        return true;
+    }
+
+    // A registered api accepts: the request is logged and recorded in Host.SharedRequests.
+    static object Share(AndroidJavaObject api, string sdk, object request)
+    {
+        bool accepted = api.fields.ContainsKey("registered");
+        string text = sdk + " " + Describe(request);
+        Debug.Log("Phone: " + (accepted ? "shared " : "refused ") + text);
+        if (accepted) Host.SharedRequests.Add(text);
+        return accepted;
+    }
+
+    static string Describe(object v) => v switch
+    {
+        null => "null",
+        string s => "\"" + s + "\"",
+        byte[] b => b.Length + " bytes",
+        AndroidJavaObject o => o.javaClass.Name.Substring(o.javaClass.Name.LastIndexOf('.') + 1)
+            + "{" + string.Join(", ", o.fields.Select(f => f.Key + "=" + Describe(f.Value))) + "}",
+        _ => v.ToString()
+    };
 }

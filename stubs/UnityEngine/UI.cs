@@ -7,49 +7,30 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
 
-    /// <summary>Listeners added here are runtime ones: as in Unity, Instantiate gives the copy an event without them.</summary>
+    // Listeners added here are runtime ones: as in Unity, Instantiate gives the copy an event without them.
     [System.Serializable]
     public class UnityEvent
     {
-        readonly List<UnityAction> calls = new List<UnityAction>();
+        readonly List<UnityAction> calls = new();
         public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
         public void Invoke() { foreach (UnityAction call in calls.ToArray()) call(); }
     }
 }
 
 namespace UnityEngine.UI
 {
-    public class Graphic : Behaviour
-    {
-        public Color color = new Color(1f, 1f, 1f, 1f);
-    }
-
+    public class Graphic : Behaviour { public Color color = new(1f, 1f, 1f, 1f); }
     public class Image : Graphic { }
-
-    public class Text : Graphic
-    {
-        public string text;
-    }
-
-    public class RawImage : Graphic
-    {
-        public Texture texture;
-    }
-
-    public class Selectable : Behaviour
-    {
-        public bool interactable = true;
-    }
+    public class Text : Graphic { public string text; }
+    public class RawImage : Graphic { public Texture texture; }
+    public class Selectable : Behaviour { public bool interactable = true; }
 
     public class Button : Selectable
     {
         [System.Serializable]
         public class ButtonClickedEvent : UnityEvent { }
 
-        ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-        public ButtonClickedEvent onClick => m_OnClick;
+        public ButtonClickedEvent onClick { get; private set; } = new();
     }
 }
 
@@ -59,7 +40,7 @@ namespace UnityEngine.EventSystems
     {
         static EventSystem s_Current;
 
-        /// <summary>The live one in the scene; made as a scene object on first use when the scene has none.</summary>
+        // The live one in the scene; made as a scene object on first use when the scene has none.
         public static EventSystem current
         {
             get
@@ -85,7 +66,7 @@ namespace UnityEngine
 {
     public static partial class Host
     {
-        /// <summary>A click on a UI button: it becomes the selected object, then, when interactable, its onClick runs.</summary>
+        // A click on a UI button: it becomes the selected object, then, when interactable, its onClick runs.
         public static void ClickButton(UnityEngine.UI.Button b)
         {
             EventSystem.current.currentSelectedGameObject = b.gameObject;
