@@ -196,6 +196,8 @@ public static class SceneBuilder
         {
             tip.alphaSetting = new AlphaSetting { componentType = AlphaSetting.ComponentType.CanvasGroup };
             tip.autoSettings = new AutoHideSettings { autoHide = true, delayTime = 1f };
+            tip.GetComponent<CanvasGroup>().alpha = 0f;   // a tip is hidden until shown
+            tip.gameObject.SetActive(false);
         }
 
         Make("Overlay", s.camera.transform, typeof(Change2DOverlay));

@@ -8,7 +8,7 @@ using Xunit;
 /// <summary>A fresh phone for each test: the engine reset, the content laid out, the start's scene built.</summary>
 static class Phone
 {
-    public static string Root => Path.Combine(Path.GetTempPath(), "ar-scanner-tests");
+    public static string Root => Path.Combine(Path.GetTempPath(), "ar-scanner-tests-" + System.Environment.ProcessId);
 
     /// <summary>Resets the engine and the tracker and gives the phone fresh folders.</summary>
     public static string Reset()

@@ -197,6 +197,7 @@ public class Transform : Component, IEnumerable
         }
         if (was != gameObject.activeInHierarchy) Host.ActiveChanged(gameObject, !was);
     }
+    public int childCount => children.Count;
     public Transform GetChild(int index) => children[index];
     public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
     public Transform Find(string n)
@@ -677,6 +678,7 @@ public static partial class Host
 
     static void Resume(Coroutine c)
     {
+        if (!routines.Contains(c)) return;   // stopped earlier this frame
         c.waitUntil = null; c.atEndOfFrame = false;
         while (c.stack.Count > 0)
         {

@@ -22,7 +22,7 @@ public class WWW : CustomYieldInstruction
     public WWW(string url)
     {
         this.url = url;
-        Task.Run(async () =>
+        var load = Task.Run(async () =>
         {
             try
             {
@@ -33,6 +33,8 @@ public class WWW : CustomYieldInstruction
             _progress = 1f;
             done = true;
         });
+        // Frames here run faster than real time, so a local read finishes at once, as it does within a frame in Unity.
+        if (url.StartsWith("file://")) load.Wait();
     }
 
     async Task Fetch()

@@ -1,0 +1,42 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class ShareTests
+{
+    [Fact]
+    public void RegisteredAtStartTheShotIsSentToWeiboAndWeChatFriendsAndTimeline()
+    {
+        Phone.Start(0.1f);
+        Assert.Contains("Phone: Weibo registered app YOUR_WEIBO_APP_KEY", Host.Logs);
+        Assert.Contains("Phone: WeChat registered app YOUR_WECHAT_APP_ID", Host.Logs);
+        Assert.False(Host.Quitted);
+
+        var shot = Object.FindObjectOfType<AppScreenShot>();
+        shot.bCanShare = true;
+        Host.SetScreen(40, 60);
+        shot.OnScreenShot();
+        Host.Run(0.1f);
+        var ui = UIController.GetUiController;
+        ui.SinaShare();
+        ui.WeChatFriendsShare();
+        ui.WeChatTimelineShare();
+        var sent = Host.SharedRequests;
+        Assert.Equal(3, sent.Count);
+        Assert.Matches("^Weibo .*text=\"#SW1960#\".*imageData=[1-9][0-9]* bytes", sent[0]);
+        Assert.Matches("^WeChat .*imageData=[1-9][0-9]* bytes.*scene=0", sent[1]);
+        Assert.Matches("^WeChat .*scene=1", sent[2]);
+        Assert.Contains("The code is : Success", Host.Logs);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void WeChatSharesAreSkippedWithoutAShot()
+    {
+        Phone.Start(0.1f);
+        UIController.GetUiController.WeChatFriendsShare();
+        UIController.GetUiController.WeChatTimelineShare();
+        Assert.Empty(Host.SharedRequests);
+        Assert.Empty(Host.Errors);
+    }
+}
