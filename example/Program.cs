@@ -76,7 +76,7 @@ public static class SceneBuilder
 
     static GameObject VideoPrefab()
     {
-        var video = Plane("Video", null, new Vector3(0.1f, 1, 0.1f));
+        var video = Plane("Video", null, new Vector3(0.01f, 1, 0.01f));
         video.AddComponent<VideoPlaybackBehaviour>();
         video.AddComponent<eVideoPlayer>();
         return video;
