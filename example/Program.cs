@@ -18,7 +18,6 @@ public static class SceneBuilder
     public class Scene
     {
         public GameObject appManager, imageTargetManager, localTarget, camera, mediaPlayer, webView, favorites;
-        public GameObject[] sceneButtons;
     }
 
     /// <summary>Fresh folders for the phone under root and the server's content copied to
@@ -225,7 +224,6 @@ public static class SceneBuilder
         favorites.uiRoot = Make("FavoriteList", s.favorites.transform);
         favorites.favoriteItems = new List<FavoriteItem> { new FavoriteItem { go = s.localTarget, itemName = "Local", itemDescription = "A picture shipped with the app" } };
 
-        s.sceneButtons = canvas.GetComponentsInChildren<Button>(true).Select(b => b.gameObject).ToArray();
         all.SetActive(true);
         return s;
     }

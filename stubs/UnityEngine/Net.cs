@@ -54,6 +54,7 @@ public class WWW : CustomYieldInstruction
         _bytes = ms.ToArray();
     }
 
+    public bool isDone => done;
     public override bool keepWaiting => !done;
     public float progress => _progress;
     public string error => done ? _error : null;
