@@ -116,7 +116,8 @@ public static class SceneBuilder
         // What the server's asset bundles hold: the card's model (a target player with a video
         // inside) and its touch effect.
         var robot = Make("robot", null, typeof(eTargetPlayer));
-        Plane("screen", robot.transform, new Vector3(0.05f, 1, 0.05f)).AddComponent<VideoPlaybackBehaviour>();
+        // Its video is off until the loader has cached the file and given its path.
+        Plane("screen", robot.transform, new Vector3(0.05f, 1, 0.05f)).AddComponent<VideoPlaybackBehaviour>().enabled = false;
         Prefab("robot", robot);
         Prefab("spark", TouchEffect());
     }
