@@ -30,6 +30,18 @@ public class ShareTests
         Assert.Empty(Host.Errors);
     }
 
+    [Theory]
+    [InlineData("Weibo", "WeChat")]
+    [InlineData("WeChat", "Weibo")]
+    public void TheAppQuitsWhenAnSdkRefusesItAndStillRegistersTheOther(string refusing, string other)
+    {
+        string url = Phone.Reset();
+        Host.RefusedRegistrations.Add(refusing);
+        SceneBuilder.Build(url);
+        Assert.True(Host.Quitted);
+        Assert.Contains(Host.Logs, l => l.StartsWith("Phone: " + other + " registered"));
+    }
+
     [Fact]
     public void WeChatSharesAreSkippedWithoutAShot()
     {

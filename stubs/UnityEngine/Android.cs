@@ -66,6 +66,8 @@ public static partial class Host
     public static readonly List<string> SharedRequests = new();
     // Each file the GetSdPath plug-in was asked to add to the photo album.
     public static readonly List<string> RefreshedAlbumPaths = new();
+    // The SDKs ("WeChat", "Weibo") whose app registration the phone refuses.
+    public static readonly HashSet<string> RefusedRegistrations = new();
 }
 
 // The stand-in phone's Java side: class name → constructor, fields, methods, static methods and static fields.
@@ -170,6 +172,7 @@ internal static class Phone
 
     static object Register(AndroidJavaObject api, string sdk)
     {
+        if (Host.RefusedRegistrations.Contains(sdk)) { Debug.Log("Phone: " + sdk + " refused app " + api.fields["app"]); return false; }
         api.fields["registered"] = true;
         Debug.Log("Phone: " + sdk + " registered app " + api.fields["app"]);
         return true;

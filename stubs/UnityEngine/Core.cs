@@ -465,7 +465,7 @@ public static partial class Host
         foreach (var g in scene.Concat(prefabs.Values).ToList())
             foreach (var t in g.GetComponentsInChildren<Transform>(true)) { t.gameObject.destroyed = true; t.gameObject.components.ForEach(c => c.destroyed = true); }
         scene.Clear(); pendingDestroys.Clear(); routines.Clear(); prefabs.Clear();
-        OpenedUrls.Clear(); Logs.Clear(); Errors.Clear(); SharedRequests.Clear(); RefreshedAlbumPaths.Clear(); Quitted = false; MainCamera = null;
+        OpenedUrls.Clear(); Logs.Clear(); Errors.Clear(); SharedRequests.Clear(); RefreshedAlbumPaths.Clear(); RefusedRegistrations.Clear(); Quitted = false; MainCamera = null;
         Time.time = 0; Time.deltaTime = 0; Time.frameCount = 0;
         nextTouches = new Touch[0]; nextMouse = null; nextDown = nextHeld = nextUp = false; nextAxes.Clear(); nextKeys.Clear(); nextClick = null;
         ClearInput();
