@@ -22,19 +22,17 @@ public class WWW : CustomYieldInstruction
     public WWW(string url)
     {
         this.url = url;
-        var load = Task.Run(async () =>
-        {
-            try
-            {
-                if (url.StartsWith("file://")) _bytes = File.ReadAllBytes(url.Substring("file://".Length));
-                else await Fetch();
-            }
-            catch (Exception e) { _error = e.Message; }
-            _progress = 1f;
-            done = true;
-        });
-        // Frames here run faster than real time, so a local read finishes at once, as it does within a frame in Unity.
-        if (url.StartsWith("file://")) load.Wait();
+        // Frames here run faster than real time, so a local file is read at once, as it is within a frame in Unity.
+        if (url.StartsWith("file://")) Load(() => { _bytes = File.ReadAllBytes(url.Substring("file://".Length)); return Task.CompletedTask; }).Wait();
+        else Task.Run(() => Load(Fetch));
+    }
+
+    async Task Load(Func<Task> read)
+    {
+        try { await read(); }
+        catch (Exception e) { _error = e.Message; }
+        _progress = 1f;
+        done = true;
     }
 
     async Task Fetch()
