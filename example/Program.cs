@@ -117,9 +117,25 @@ public static class SceneBuilder
         // inside) and its touch effect.
         var robot = Make("robot", null, typeof(eTargetPlayer));
         // Its video is off until the loader has cached the file and given its path.
-        Plane("screen", robot.transform, new Vector3(0.05f, 1, 0.05f)).AddComponent<VideoPlaybackBehaviour>().enabled = false;
+        var screen = Plane("screen", robot.transform, new Vector3(0.05f, 1, 0.05f));
+        screen.AddComponent<VideoPlaybackBehaviour>().enabled = false;
+        // Its sequence: the robot shows itself, then a second later plays the video on its screen.
+        var play = new ACTIONDATA.Action { time = 1f };
+        play.monoScript.Add(new ACTIONDATA.MonoScript { gameobject = screen, monos = new MonoBehaviour[] { screen.AddComponent<eVideoPlayer>() }, method = new[] { "Play" } });
+        robot.GetComponent<eTargetPlayer>().actionList.Add(Sequence(robot, ACTIONDATA.PlayMode.Once, 2f, play));
         Prefab("robot", robot);
         Prefab("spark", TouchEffect());
+    }
+
+    // An action list that first shows the player's own renderers, then runs the given actions.
+    static ACTIONDATA.ActionList Sequence(GameObject player, ACTIONDATA.PlayMode mode, float length, params ACTIONDATA.Action[] then)
+    {
+        var show = new ACTIONDATA.Action();
+        show.objectEnabled.Add(new ACTIONDATA.ObjectEnabled { objects = player, enabledMode = ACTIONDATA.EnabledMod.Renderer_ON });
+        var list = new ACTIONDATA.ActionList { playMode = mode, length = length };
+        list.action.Add(show);
+        list.action.AddRange(then);
+        return list;
     }
 
     static GameObject TouchEffect()
@@ -183,12 +199,13 @@ public static class SceneBuilder
         shot.ri = Make("ShareImage", shot.transform, typeof(RawImage)).GetComponent<RawImage>();
         shot.ri.gameObject.SetActive(false);
         shot.sharePanel = ui;
+        shot.bCanShare = true;
         s.webView = Make("WebView", all.transform, typeof(OpenWebView));
         s.webView.GetComponent<OpenWebView>()._uiroot = shot.uiroot;
 
         var controller = Make("UIController", canvas.transform).AddComponent<UIController>();
-        controller.cc = Make("CloseTracking", canvas.transform, typeof(Button));
-        controller.ca = Make("OpenTracking", canvas.transform, typeof(Button));
+        controller.cc = Make("OpenTracking", canvas.transform, typeof(Button));
+        controller.ca = Make("CloseTracking", canvas.transform, typeof(Button));
         controller.ri = shot.ri;
         controller.tips = Make("Tips", canvas.transform, typeof(UFKOperatAlpha));
         controller.resultTips = Make("ResultTips", canvas.transform, typeof(UFKOperatAlpha)).GetComponent<UFKOperatAlpha>();
@@ -252,7 +269,9 @@ public static class SceneBuilder
         button.transform.Find("ButtonPlane").GetComponent<eButton>().webUrl = "https://example.com/local";
         target.uiObject = Prefab(null, buttons);
         target.playTargetPlayer = true;
-        target.targetPlayerObject = Prefab(null, Make("TargetPlayer", null, typeof(eTargetPlayer), typeof(MeshRenderer)));
+        var player = Make("TargetPlayer", null, typeof(eTargetPlayer), typeof(MeshRenderer));
+        player.GetComponent<eTargetPlayer>().actionList.Add(Sequence(player, ACTIONDATA.PlayMode.Loop, 1f));
+        target.targetPlayerObject = Prefab(null, player);
         target.isController = true;
         target.isTouchEffect = true;
         target.touchPrefab = TouchEffect();

@@ -33,7 +33,6 @@ public class PanelTests
     {
         var s = Phone.Start(0.1f);
         var ui = s.appManager.GetComponent<eUiManager>();
-        Object.FindObjectOfType<AppScreenShot>().bCanShare = true;
         var objects = Panels.ToDictionary(n => n, n => n == "Scan" ? ui.scan : GameObject.Find("Canvas/" + n));
         foreach (var o in objects.Values) { o.SetActive(true); o.GetComponent<Animator>()?.played.Clear(); }
 
@@ -55,6 +54,7 @@ public class PanelTests
     {
         var s = Phone.Start(0.1f);
         var ui = s.appManager.GetComponent<eUiManager>();
+        Object.FindObjectOfType<AppScreenShot>().bCanShare = false;
         ui.bottomMenu.played.Clear();
         ui.IntoShare(true);
         ui.IntoShare(false);

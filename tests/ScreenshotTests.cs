@@ -9,6 +9,7 @@ public class ScreenshotTests
     {
         var s = Phone.Start(1f);
         var shot = Object.FindObjectOfType<AppScreenShot>();
+        shot.bCanShare = false;
         var tip = UIController.GetUiController.resultTips;
         var ui = s.appManager.GetComponent<eUiManager>();
         ui.ctrlRoot.SetActive(false);
@@ -45,7 +46,6 @@ public class ScreenshotTests
     {
         Phone.Start(1f);
         var shot = Object.FindObjectOfType<AppScreenShot>();
-        shot.bCanShare = true;
         Host.SetScreen(120, 200);
         shot.OnScreenShot();
         Host.Run(0.1f);

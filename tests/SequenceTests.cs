@@ -1,4 +1,5 @@
 using UnityEngine;
+using Vuforia;
 using Xunit;
 using static ACTIONDATA;
 
@@ -66,6 +67,20 @@ public class SequenceTests
         p.Play(9);
         Host.Run(1f);
         Assert.Equal(2, got.got.Count);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void TheCardsRobotShowsItselfThenPlaysItsInsideVideo()
+    {
+        Phone.Start();
+        SceneBuilder.See("card");
+        Host.Run(1f);
+        var screen = GameObject.Find("card").GetComponentInChildren<eTargetPlayer>().transform.Find("screen");
+        Assert.True(screen.GetComponent<Renderer>().enabled);
+        Assert.NotEqual(VideoPlayerHelper.MediaState.PLAYING, screen.GetComponent<VideoPlaybackBehaviour>().CurrentState);
+        Host.Run(1f);
+        Assert.Equal(VideoPlayerHelper.MediaState.PLAYING, screen.GetComponent<VideoPlaybackBehaviour>().CurrentState);
         Assert.Empty(Host.Errors);
     }
 

@@ -12,10 +12,8 @@ public class ShareTests
         Assert.Contains("Phone: WeChat registered app YOUR_WECHAT_APP_ID", Host.Logs);
         Assert.False(Host.Quitted);
 
-        var shot = Object.FindObjectOfType<AppScreenShot>();
-        shot.bCanShare = true;
         Host.SetScreen(40, 60);
-        shot.OnScreenShot();
+        GameObject.Find("AppScreenShot").SendMessage("OnScreenShot");
         Host.Run(0.1f);
         var ui = UIController.GetUiController;
         ui.SinaShare();
