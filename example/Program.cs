@@ -144,6 +144,16 @@ public static class SceneBuilder
         return Prefab(null, spark);
     }
 
+    // An inactive tip with its text and buttons, each button wired to its handler.
+    static GameObject Tip(string name, Transform parent, out Text text, params (string name, UnityEngine.Events.UnityAction click)[] buttons)
+    {
+        var tip = Make(name, parent);
+        text = Make("Text", tip.transform, typeof(Text)).GetComponent<Text>();
+        foreach (var b in buttons) Make(b.name, tip.transform, typeof(Button)).GetComponent<Button>().onClick.AddListener(b.click);
+        tip.SetActive(false);
+        return tip;
+    }
+
     static Animator Panel(string name, Transform parent) => Make(name, parent, typeof(Animator)).GetComponent<Animator>();
 
     /// <summary>Builds the main scene, inactive, then activates it; returns what callers drive.</summary>
@@ -163,7 +173,7 @@ public static class SceneBuilder
         app._serverAddress = serverAddress;
         app.IsCloudData = cloudData;
         app.IsExhibition = exhibition;
-        s.appManager.AddComponent<eVersionUpdate>();
+        var version = s.appManager.AddComponent<eVersionUpdate>();
         var ui = s.appManager.AddComponent<eUiManager>();
         s.appManager.AddComponent<eDataSetManager>();
         s.appManager.AddComponent<xml>();
@@ -184,6 +194,14 @@ public static class SceneBuilder
         ui.modelRotButton_Push = Make("Rot_Push", buttons, typeof(Button));
         ui.modelScaButton = Make("Sca", buttons, typeof(Button));
         ui.modelScaButton_Push = Make("Sca_Push", buttons, typeof(Button));
+        // The tips and the menu button, hidden until the version check or the data-set loader shows them.
+        ui.linkTip = Tip("LinkTip", canvas.transform, out ui.linkTipText);
+        ui.netErrorTip = Tip("NetErrorTip", canvas.transform, out _, ("Restart", version.OnClickRestart));
+        ui.canUseTip = Tip("CanUseTip", canvas.transform, out _);
+        ui.updateTip = Tip("UpdateTip", canvas.transform, out ui.updateTipText, ("Update", version.OnClickUpdate), ("Cancel", version.OnClickCancel));
+        ui.updateCancelButton = ui.updateTip.transform.Find("Cancel").gameObject;
+        ui.menuButton = Make("MenuButton", canvas.transform, typeof(Button));
+        ui.menuButton.SetActive(false);
 
         s.imageTargetManager = Make("ImageTargetManager", all.transform, typeof(eImageTargetManager), typeof(eRecognitionUI),
             typeof(eTouchController), typeof(eTargetController));

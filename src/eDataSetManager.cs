@@ -261,6 +261,7 @@ public class eDataSetManager : MonoBehaviour
         imageTracker.Start();
         this.uiManager.OnShowLinkTip(false);
         base.StartCoroutine(this.eUpdate.StarApp());
+        base.StartCoroutine(this.StarApp());
     }
 
     /// <summary>
@@ -311,7 +312,7 @@ public class eDataSetManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Not called within this class; ActivateDataSet calls the one on eVersionUpdate.
+    /// Started by ActivateDataSet beside the one on eVersionUpdate, which starts recognition.
     /// </summary>
     private IEnumerator StarApp()
     {

@@ -35,6 +35,15 @@ public class eUiManager : MonoBehaviour
 	public GameObject modelScaButton = null;
 	public GameObject modelScaButton_Push = null;
 
+	public GameObject linkTip = null;
+	public Text linkTipText = null;
+	public GameObject netErrorTip = null;
+	public GameObject canUseTip = null;
+	public GameObject updateTip = null;
+	public Text updateTipText = null;
+	public GameObject updateCancelButton = null;
+	public GameObject menuButton = null;
+
 	/// <summary>
 	/// The lookups run once. Instances created later are not picked up, and fields stay null when
 	/// none exists.
@@ -290,36 +299,38 @@ public class eUiManager : MonoBehaviour
     }
 	public void OnShowLinkTipText(string tex)
 	{
-
+		linkTipText.text = tex;
 	}
 	public void OnShowLinkTip(bool show)
 	{
-
+		linkTip.SetActive(show);
 	}
     public void OnShowNetErrorTip(bool show)
     {
-
+		netErrorTip.SetActive(show);
     }
 
 	public void OnShowCanUseTip(bool show)
 	{
-
+		canUseTip.SetActive(show);
 	}
 
+    /// <summary>
+    /// A forced update hides the Cancel button, so the tip can only be left by updating.
+    /// </summary>
     public void OnShowUpdateTip(bool show, bool forcet, string currentVer, string newVer, string updatinfo)
     {
+        updateTip.SetActive(show);
         if (show)
         {
-
+			updateTipText.text = "当前版本: " + currentVer + "\n最新版本: " + newVer + "\n" + updatinfo;
+			updateCancelButton.SetActive(!forcet);
         }
     }
 
 	public void OnMenuButton(bool show)
 	{
-		if (show)
-		{
-
-		}
+		menuButton.SetActive(show);
 	}
 
 	public void OnChangeFavoriteButtonState(bool open)

@@ -7,26 +7,35 @@ public class VersionTests
 {
     static bool Scanning() => Host.GuiDrawn.Any(g => g.texture != null && g.texture.name == "scan");
 
+    static readonly string[] Tips = { "LinkTip", "NetErrorTip", "CanUseTip", "UpdateTip", "UpdateTip/Cancel", "MenuButton" };
+
     [Theory]
-    [InlineData("1.0", "true", true, true, true, true)]
-    [InlineData("1.0", "true", false, true, true, false)]
-    [InlineData("2.0", "true", true, true, false, false)]
-    [InlineData("1.0", "false", true, true, false, false)]
-    [InlineData("1.0", "true", true, false, false, false)]
-    [InlineData("1.0", "true", false, false, true, false)]
-    public void TheServiceReplyDecidesWhatFollows(string version, string canUse, bool cloud, bool online, bool recognises, bool dataSet)
+    [InlineData("1.0", "true", "false", true, true, true, true, "MenuButton")]
+    [InlineData("1.0", "true", "false", false, true, true, false, "")]
+    [InlineData("2.0", "true", "false", true, true, false, false, "UpdateTip UpdateTip/Cancel")]
+    [InlineData("2.0", "true", "true", true, true, false, false, "UpdateTip")]
+    [InlineData("1.0", "false", "false", true, true, false, false, "CanUseTip")]
+    [InlineData("1.0", "true", "false", true, false, false, false, "NetErrorTip")]
+    [InlineData("1.0", "true", "false", false, false, true, false, "")]
+    public void TheServiceReplyDecidesWhatFollows(string version, string canUse, string forced, bool cloud, bool online, bool recognises, bool dataSet, string shown)
     {
         string url = Phone.Reset();
         string reply = url.Substring("file://".Length);
-        File.WriteAllText(reply, File.ReadAllText(reply).Replace("\"1.0\"", "\"" + version + "\"").Replace("\"true\"", "\"" + canUse + "\""));
+        File.WriteAllText(reply, File.ReadAllText(reply).Replace("\"1.0\"", "\"" + version + "\"").Replace("\"true\"", "\"" + canUse + "\"")
+            .Replace("\"forced to update\": \"false\"", "\"forced to update\": \"" + forced + "\""));
         if (!online) Host.Reachability = NetworkReachability.NotReachable;
         var scene = SceneBuilder.Build(url, cloud);
+        var ui = scene.appManager.GetComponent<eUiManager>();
         Host.Step();
         scene.imageTargetManager.GetComponent<eImageTargetManager>().OneRecognition(false);
-        Host.Run(3f);
+        Host.Run(0.3f);
+        Assert.Equal(dataSet, ui.linkTip.activeSelf && ui.linkTipText.text.Contains("数据-"));
+        Host.Run(2.7f);
         Assert.Equal(recognises, Scanning());
         Assert.Equal(dataSet, File.Exists(Path.Combine(Host.PersistentDataPath, "DataSet", "user.xml")));
         Assert.Equal(dataSet, GameObject.Find("poster") != null);
+        Assert.Equal(shown, string.Join(" ", Tips.Where(t => GameObject.Find("Canvas/" + t) != null)));
+        if (version == "2.0") Assert.Equal("当前版本: 1\n最新版本: 2\nScanner 1.0", ui.updateTipText.text);
         scene.appManager.GetComponent<eVersionUpdate>().OnClickUpdate();
         Assert.Equal(online ? new[] { "https://example.com/app.apk" } : new string[0], Host.OpenedUrls);
         Assert.Empty(Host.Errors);
