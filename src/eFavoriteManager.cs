@@ -57,9 +57,6 @@ public class eFavoriteManager : MonoBehaviour
             {
                 this.favoriteItems = new List<FavoriteItem>();
             }
-            FavoriteItem fav = new FavoriteItem();
-            fav.go = target;
-            this.favoriteItems.Add(fav);
             string tn = target.GetComponent<ImageTargetBehaviour>().ImageTarget.Name;
             string tt = target.GetComponent<eImageTarget>().targetTexture;
             // The date uses the current culture's format, so stored strings differ between
@@ -69,9 +66,49 @@ public class eFavoriteManager : MonoBehaviour
             it.Name = tn;
             it.Date = tda;
             it.Background = tt;
-            // Only updates the in-memory data; it is not saved here.
             this._data.item.Add(it);
+            this.AddFavoriteTarget(target, it);
+            this._xml.Save(this.GetFavoriteFile(), this._data, typeof(FAVORITEDATA.DATA));
         }
+    }
+
+    /// <summary>
+    /// Gives the target its FavoriteItem and its list item, whose image is loaded from the record's
+    /// Background through the DATA/Image cache under favoritePath.
+    /// </summary>
+    private void AddFavoriteTarget(GameObject target, FAVORITEDATA.ITEM it)
+    {
+        FavoriteItem fav = new FavoriteItem();
+        fav.go = target;
+        this.favoriteItems.Add(fav);
+        GameObject go = this.CreateFavoriteItem(this.favoriteItems.Count - 1, it.Name, it.Date);
+        GameObject lo = new GameObject();
+        lo.AddComponent<eLoadFavoriteItemImage>();
+        lo.GetComponent<eLoadFavoriteItemImage>().Load(it.Background, this.favoritePath, go);
+    }
+
+    /// <summary>
+    /// The prefab needs its Text children at child indices 2 and 3.
+    /// </summary>
+    private GameObject CreateFavoriteItem(int id, string tname, string tdesc)
+    {
+        GameObject go = Instantiate(uiItem) as GameObject;
+        go.GetComponent<eFavoriteItem>().InitLocalItem(id, this);
+        go.transform.GetChild(2).GetComponent<Text>().text = tname;
+        go.transform.GetChild(3).GetComponent<Text>().text = tdesc;
+        go.transform.SetParent(this.uiRoot.transform);
+        go.transform.localPosition = Vector3.zero;
+        go.transform.localScale = new Vector3(1, 1, 1);
+        return go;
+    }
+
+    private string GetFavoriteFile()
+    {
+        if (Application.platform == RuntimePlatform.WindowsEditor)
+        {
+            return this.favoritePath + "/DATA/Favorite/favorite.xml";
+        }
+        return Application.persistentDataPath + "/Favorite/favorite.xml";
     }
 
     public void Test(int i)
@@ -84,33 +121,27 @@ public class eFavoriteManager : MonoBehaviour
         this.sceneTarget = (ImageTargetBehaviour[])FindObjectsOfType(typeof(ImageTargetBehaviour));
         if (this.useSceneTarget)
         {
-            // Uses the inspector list. Each target needs a Renderer, and the prefab needs its Text
-            // children at child indices 2 and 3.
+            // Uses the inspector list. Each target needs a Renderer.
             for (int i = 0; i < this.favoriteItems.Count; i++)
             {
-                GameObject go = Instantiate(uiItem) as GameObject;
+                GameObject go = this.CreateFavoriteItem(i, this.favoriteItems[i].itemName, this.favoriteItems[i].itemDescription);
                 Texture tex = this.favoriteItems[i].go.GetComponent<Renderer>().material.mainTexture;
                 go.GetComponentInChildren<RawImage>().texture = tex;
-                go.GetComponent<eFavoriteItem>().InitLocalItem(i, this);
-                go.transform.GetChild(2).GetComponent<Text>().text = this.favoriteItems[i].itemName;
-                go.transform.GetChild(3).GetComponent<Text>().text = this.favoriteItems[i].itemDescription;
-                go.transform.SetParent(this.uiRoot.transform);
-                go.transform.localPosition = Vector3.zero;
-                go.transform.localScale = new Vector3(1, 1, 1);
             }
         }
         else
         {
-            // Replaces any favourites held in memory. The loaded XML entries are not turned into
-            // favourite items here.
+            // Replaces any favourites held in memory with the saved records whose targets are in
+            // the scene. Records for other targets stay in _data but get no item.
             this.favoriteItems = new List<FavoriteItem>();
-            if (Application.platform == RuntimePlatform.WindowsEditor)
+            this._data = (this._xml.Load(this.GetFavoriteFile(), typeof(FAVORITEDATA.DATA)) as FAVORITEDATA.DATA);
+            for (int i = 0; i < this._data.item.Count; i++)
             {
-                this._data = (this._xml.Load(this.favoritePath + "/DATA/Favorite/favorite.xml", typeof(FAVORITEDATA.DATA)) as FAVORITEDATA.DATA);
-            }
-            else
-            {
-                this._data = (this._xml.Load(Application.persistentDataPath + "/Favorite/favorite.xml", typeof(FAVORITEDATA.DATA)) as FAVORITEDATA.DATA);
+                GameObject tar = this.GetImageTarget(this._data.item[i].Name);
+                if (tar != null)
+                {
+                    this.AddFavoriteTarget(tar, this._data.item[i]);
+                }
             }
         }
     }

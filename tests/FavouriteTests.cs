@@ -17,7 +17,7 @@ public class FavouriteTests
     }
 
     [Fact]
-    public void AddingTheCurrentTargetRecordsItsNameDateAndBackgroundOnce()
+    public void AddingTheCurrentTargetRecordsItOnceListsItAndSavesIt()
     {
         var s = Phone.Start();
         var fav = s.favorites.GetComponent<eFavoriteManager>();
@@ -35,6 +35,21 @@ public class FavouriteTests
         Assert.InRange(DateTime.Now - DateTime.Parse(item.Date), TimeSpan.Zero, TimeSpan.FromMinutes(1));
         Assert.EndsWith("poster.png", item.Background);
         Assert.Equal(2, fav.GetFavoriteNum());
+        Assert.Equal(2, fav.uiRoot.transform.childCount);
+        var listed = fav.uiRoot.transform.GetChild(1);
+        Assert.Equal("poster", listed.GetChild(2).GetComponent<Text>().text);
+        Assert.Equal(item.Date, listed.GetChild(3).GetComponent<Text>().text);
+        Until(() => listed.GetComponentInChildren<RawImage>().texture != null);
+        var saved = File.ReadAllText(Host.PersistentDataPath + "/Favorite/favorite.xml");
+        Assert.Contains("<Name>poster</Name>", saved);
+        Assert.Contains("<Background>" + item.Background + "</Background>", saved);
+
+        Host.ClickButton(listed.GetComponent<Button>());
+        var root = poster.transform.Find("root");
+        Until(() => root.Find("Background").GetComponent<Renderer>().enabled
+            && Vector3.Distance(GameObject.Find("Vertical0").transform.position, root.position) < 1e-4f);
+        Assert.Same(poster.gameObject, targets.OnGetCurrentTarget());
+        Assert.Equal("CloseHide_E", s.appManager.GetComponent<eUiManager>().close.currentState);
         Assert.Empty(Host.Errors);
     }
 
@@ -68,18 +83,24 @@ public class FavouriteTests
     }
 
     [Fact]
-    public void WithoutSceneTargetsTheSavedRecordsLoadAndNoItemsAreListed()
+    public void WithoutSceneTargetsOnlySavedRecordsOfTargetsInTheSceneAreListed()
     {
         var url = Phone.Reset();
         Directory.CreateDirectory(Host.PersistentDataPath + "/Favorite");
-        File.WriteAllText(Host.PersistentDataPath + "/Favorite/favorite.xml",
-            "<DATA><item><ITEM><Name>card</Name><Date>d</Date><Background>b</Background></ITEM></item></DATA>");
+        File.WriteAllText(Host.PersistentDataPath + "/Favorite/favorite.xml", "<DATA><item>"
+            + "<ITEM><Name>card</Name><Date>d1</Date><Background>b</Background></ITEM>"
+            + "<ITEM><Name>local</Name><Date>d2</Date><Background>file://" + Phone.Root + "/server/shop.png</Background></ITEM></item></DATA>");
         var s = SceneBuilder.Build(url);
         var fav = s.favorites.GetComponent<eFavoriteManager>();
         fav.useSceneTarget = false;
         Host.Run(1f);
-        Assert.Equal("card", Assert.Single(fav._data.item).Name);
-        Assert.Equal(0, fav.GetFavoriteNum());
-        Assert.Equal(0, fav.uiRoot.transform.childCount);
+        Assert.Equal(2, fav._data.item.Count);
+        Assert.Equal(1, fav.GetFavoriteNum());
+        var listed = Assert.Single(fav.uiRoot.GetComponentsInChildren<eFavoriteItem>());
+        Assert.Equal("local", listed.transform.GetChild(2).GetComponent<Text>().text);
+        Assert.Equal("d2", listed.transform.GetChild(3).GetComponent<Text>().text);
+        Assert.NotNull(listed.GetComponentInChildren<RawImage>().texture);
+        Assert.True(File.Exists(Host.PhoneRoot + "/sdcard/IxvaLin/DATA/Image/shop.png"));
+        Assert.Empty(Host.Errors);
     }
 }
