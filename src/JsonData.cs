@@ -463,9 +463,11 @@ public class eLoadTargetData : MonoBehaviour
             LoadTarget();
             Debug.Log("Json is DonwLoad Done");
             // Set only after LoadTarget has registered all downloads, so GetLoadProgress averages
-            // over the full list.
+            // over the full list. A download done inside LoadTarget (a cached video) could not
+            // complete the target, so it completes here when every entry is already done.
             isTargetLoad = true;
-            isTargetDone = false;
+            isTargetDone = IsLoadDone();
+            isTargetLoad = !isTargetDone;
         }
     }
     /// <summary>

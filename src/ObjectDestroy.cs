@@ -27,13 +27,12 @@ public class ObjectDestroy : MonoBehaviour
             render = this.gameObject.GetComponentsInChildren<Renderer>();
             color = render[0].material.color;
             isFade = false;
-            // Fading starts at lastTime minus fadeTime… as written, ftime is set to fadeTime, so
-            // fading begins fadeTime seconds after Start.
+            // Fading starts at lastTime minus fadeTime.
             if(fadeTime > lastTime)
             {
                 fadeTime = lastTime;
             }
-            ftime = fadeTime;
+            ftime = lastTime - fadeTime;
         }
         time = 0;
         mIsPlay = true;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 public class OpenWebView : MonoBehaviour
 {
@@ -15,6 +16,9 @@ public class OpenWebView : MonoBehaviour
     private Rect _buttonBackgroundRect;
 
     private bool _allButton = true;
+    // The pages opened, in order, and the index of the one shown.
+    private List<string> _pages = new List<string>();
+    private int _page = -1;
 
     // Use this for initialization
     void Start()
@@ -92,12 +96,16 @@ public class OpenWebView : MonoBehaviour
     }
 
 	/// <summary>
-	/// Opens the page and shows OnGUI's button bar, with all buttons or only close.
+	/// Opens the page after the current one, dropping any pages ahead of it, and shows OnGUI's
+	/// button bar, with all buttons or only close.
 	/// </summary>
 	public void Open(string url, bool allbutton)
 	{
         _allButton = allbutton;
         _isOpen = true;
+        _pages.RemoveRange(_page + 1, _pages.Count - _page - 1);
+        _pages.Add(url);
+        _page++;
         Application.OpenURL(url);
 	}
 
@@ -111,14 +119,23 @@ public class OpenWebView : MonoBehaviour
 	
 	public void Back()
 	{
+		if(_page > 0)
+		{
+			Application.OpenURL(_pages[--_page]);
+		}
 	}
 	
 	public void Forward()
 	{
+		if(_page < _pages.Count - 1)
+		{
+			Application.OpenURL(_pages[++_page]);
+		}
 	}
 	
 	public void Reload()
 	{
+		Application.OpenURL(_pages[_page]);
 	}
 	
 	public void Stop()

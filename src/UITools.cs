@@ -17,7 +17,6 @@ public class UITools
         // Each call moves a fraction deltaTime * moveSpeed of the remaining gap, so it eases
         // toward the target and has to be called every frame.
         var cur = Vector2.Lerp(umd.trans.anchoredPosition, umd.direct, Time.deltaTime * umd.moveSpeed);
-        // Only x follows the target; y is kept as it is.
-        umd.trans.anchoredPosition = new Vector2(cur.x, umd.trans.anchoredPosition.y);
+        umd.trans.anchoredPosition = cur;
     }
 }

@@ -30,11 +30,9 @@ public class IxvalinUIViewerOperat : MonoBehaviour
         switch (viewSettings.popAnimation)
         {
             case ViewerSettings.PopAnimation.Default:
-                StartCoroutine(BeginScalling(isOff));
-                break;
             case ViewerSettings.PopAnimation.Line:
-                break;
             case ViewerSettings.PopAnimation.Pop:
+                StartCoroutine(BeginScalling(isOff));
                 break;
         }
     }
@@ -42,12 +40,19 @@ public class IxvalinUIViewerOperat : MonoBehaviour
     IEnumerator BeginScalling(bool isOff)
     {
         float tVale = viewSettings.fadeTime;
-        // Alpha changes by fadeSpeed each frame, not each second, so the final alpha depends on
-        // the frame rate. CanvasGroup clamps it to 0..1.
+        // Default fades: alpha changes by fadeSpeed each frame, not each second, so the final
+        // alpha depends on the frame rate. CanvasGroup clamps it to 0..1. Line and Pop scale.
         while (tVale > 0)
         {
             yield return null;
-            Ahpal();
+            if (viewSettings.popAnimation == ViewerSettings.PopAnimation.Default)
+            {
+                Ahpal();
+            }
+            else
+            {
+                Scalling();
+            }
             tVale -= Time.deltaTime;
         }
         yield return null;
@@ -79,7 +84,6 @@ public class IxvalinUIViewerOperat : MonoBehaviour
                 scaleSave = new Vector3(1, 1, 1);
                 break;
         }
-        // Not called. The Default animation only fades.
         changeVale = Vector3.Lerp(scaleTemp, scaleSave, Time.deltaTime * viewSettings.scallingSpeed);
         viewSettings.rectT.localScale = changeVale;
     }

@@ -154,6 +154,7 @@ public class VideoPlaybackController : MonoBehaviour
     {
         // Requires an earlier double tap on a video, because mpc is only set there.
         mpc.m_bFullScreen = false;
+        mpc_full.SetActive(false);
         FindObjectOfType<VideoRoot>().bm.OpenUI();
     }
     VideoPlaybackBehaviour PickVideo(Vector3 screenPoint)

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Vuforia;
 using Xunit;
@@ -49,10 +50,14 @@ public class CloudTargetTests
         Assert.Empty(Host.Errors);
     }
 
-    [Fact]
-    public void ASecondFindReadsTheCachedFiles()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void ASecondFindReadsTheCachedFilesEvenWhenTheyAreOnlyAVideo(bool videoOnly)
     {
         var s = Phone.Start();
+        if (videoOnly)
+            File.WriteAllText(Served("poster.json"), Regex.Replace(File.ReadAllText(Served("poster.json")).Replace("num\": \"2", "num\": \"0"), "(texture|audio url)\": \"[^\"]*", "$1\": \"none"));
         SceneBuilder.See("poster");
         Host.Run(1.5f);
         LocalTargetTests.Manager(s).OnClick_CloseCurrentTarget();
@@ -64,6 +69,7 @@ public class CloudTargetTests
         var poster = GameObject.Find("poster");
         Assert.False(poster.transform.Find("root/Loading").gameObject.activeSelf);
         Assert.Equal(Playing, poster.GetComponentInChildren<VideoPlaybackBehaviour>().CurrentState);
+        if (videoOnly) return;
         Assert.True(poster.GetComponentInChildren<AudioSource>().isPlaying);
         Assert.Equal(8, poster.transform.Find("root/Background").GetComponent<Renderer>().material.mainTexture.width);
     }

@@ -174,20 +174,21 @@ public class EffectsTests
     }
 
     [Theory]
-    [InlineData(true)]
-    [InlineData(false)]
-    public void ObjectDestroyFadesOverItsLastSecondsThenGoesIfAsked(bool destroy)
+    [InlineData(true, 0.25f, 1f, 1f)]
+    [InlineData(false, 2f, 0.5f, 0.25f)]
+    public void ObjectDestroyFadesOverItsLastSecondsAtMostItsLifeThenGoesIfAsked(bool destroy, float fadeTime, float atHalf, float atThreeQuarters)
     {
         Phone.Reset();
         var r = Make<MeshRenderer>("Effect");
         var d = r.gameObject.AddComponent<ObjectDestroy>();
-        (d._isDestroy, d.lastTime, d.fadeOut, d.fadeTime) = (destroy, 1f, true, 0.5f);
+        (d._isDestroy, d.lastTime, d.fadeOut, d.fadeTime) = (destroy, 1f, true, fadeTime);
         Host.Step(0.25f);
         Host.Step(0.25f);
-        Assert.Equal(1f, r.material.color.a);
+        Assert.Equal(atHalf, r.material.color.a);
         Host.Step(0.25f);
-        Assert.Equal(0.5f, r.material.color.a);
+        Assert.Equal(atThreeQuarters, r.material.color.a);
         Host.Step(0.25f);
+        Assert.Equal(0f, r.material.color.a);
         Assert.Equal(!destroy, (bool)r.gameObject);
     }
 

@@ -19,19 +19,21 @@ public class SideSlidingTests
     }
 
     [Theory]
-    [InlineData(false)]
-    [InlineData(true)]
-    public void PanelsSlideOutAndInAtTheIntervalLoopingOrNot(bool loop)
+    [InlineData(false, UISideSliding.DirectType.Left)]
+    [InlineData(true, UISideSliding.DirectType.Left)]
+    [InlineData(true, UISideSliding.DirectType.Bottom)]
+    public void PanelsSlideOutAndInAtTheIntervalAlongTheirSideLoopingOrNot(bool loop, UISideSliding.DirectType to)
     {
         Phone.Reset();
         var slider = new GameObject("Slider", typeof(RectTransform)).AddComponent<UISideSliding>();
-        slider.ToEndDirect = UISideSliding.DirectType.Left;
+        slider.ToEndDirect = to;
         slider.timeInterval = 2f;
         slider.loop = loop;
         var panels = new[] { "A", "B", "C" }.Select(n => Panel(n, slider.transform)).ToArray();
         slider.ufList = new List<UIFade>(panels);
         panels[1].GetComponent<CanvasGroup>().alpha = 0;
-        float X(int i) => panels[i].transform.localPosition.x;
+        var way = to == UISideSliding.DirectType.Left ? Vector3.right : Vector3.up;
+        float X(int i) => Vector3.Dot(panels[i].transform.localPosition, way);
 
         Host.Step();
         Assert.Equal(new[] { 0f, 512f, 512f }, new[] { X(0), X(1), X(2) });
@@ -55,7 +57,7 @@ public class SideSlidingTests
         Assert.InRange(X(0), loop ? 0f : 512f, loop ? 40f : 512f);
         Host.Run(2f);
         Assert.InRange(X(1), loop ? 0f : 512f, loop ? 40f : 512f);
-        Assert.All(panels, p => Assert.Equal(0f, p.transform.localPosition.y));
+        Assert.All(panels, p => Assert.Equal(way * Vector3.Dot(p.transform.localPosition, way), p.transform.localPosition));
         Assert.Empty(Host.Errors);
     }
 }

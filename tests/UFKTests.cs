@@ -5,17 +5,21 @@ using Xunit;
 
 public class UFKTests
 {
-    static T Panel<T>(string name, Button trigger, bool autoHide = false) where T : UFKOperatAlpha
+    static T Panel<T>(string name, Button trigger, bool autoHide = false, AlphaSetting.ComponentType type = AlphaSetting.ComponentType.CanvasGroup) where T : UFKOperatAlpha
     {
         var go = new GameObject(name);
         go.SetActive(false);
         var op = go.AddComponent<T>();
-        op.alphaSetting = new AlphaSetting { componentType = AlphaSetting.ComponentType.CanvasGroup };
+        op.alphaSetting = new AlphaSetting { componentType = type };
         op.autoSettings = new AutoHideSettings { autoHide = autoHide };
         op.triggerBtn = trigger;
         go.GetComponent<CanvasGroup>().alpha = 0;
+        if (type != AlphaSetting.ComponentType.CanvasGroup)
+            (type == AlphaSetting.ComponentType.Image ? go.AddComponent<Image>() : (Graphic)go.AddComponent<Text>()).color = new Color(1, 1, 1, 0);
         return op;
     }
+
+    static float Alpha(Component op) => op.GetComponent<Graphic>()?.color.a ?? op.GetComponent<CanvasGroup>().alpha;
 
     static Button Button(string name) => new GameObject(name).AddComponent<Button>();
 
@@ -49,24 +53,30 @@ public class UFKTests
         Assert.Empty(ui.ufkos.ufkStack);
         Host.ClickButton(close);
         Host.Run(1.1f);
+        Assert.All(new UFKOperatAlpha[] { mask, panel }, p => Assert.False(p.gameObject.activeSelf || Alpha(p) > 0.01f));
         Assert.Empty(Host.Errors);
     }
 
-    [Fact]
-    public void AnAutoHidingPanelFadesOutAndHidesAfterItsDelayAndCanBeShownAgain()
+    [Theory]
+    [InlineData(AlphaSetting.ComponentType.CanvasGroup)]
+    [InlineData(AlphaSetting.ComponentType.Image)]
+    [InlineData(AlphaSetting.ComponentType.Text)]
+    public void AnAutoHidingPanelFadesInThenOutAndHidesAfterItsDelayAndCanBeShownAgain(AlphaSetting.ComponentType type)
     {
         Phone.Reset();
-        var tip = Panel<UFKOperatAlpha>("Tip", null, autoHide: true);
+        var tip = Panel<UFKOperatAlpha>("Tip", null, autoHide: true, type);
         tip.UFKFuncInvoke(tip.gameObject);
-        Host.Run(1.4f);
-        Assert.True(tip.GetComponent<CanvasGroup>().alpha > 0.99f);
+        Host.Run(0.5f);
+        Assert.InRange(Alpha(tip), 0.5f, 0.99f);
+        Host.Run(0.9f);
+        Assert.True(Alpha(tip) > 0.99f);
         Host.Run(1.2f);
         Assert.False(tip.gameObject.activeSelf);
-        Assert.True(tip.GetComponent<CanvasGroup>().alpha < 0.01f);
+        Assert.True(Alpha(tip) < 0.01f);
 
         tip.UFKFuncInvoke(tip.gameObject);
         Host.Run(1f);
         Assert.True(tip.gameObject.activeSelf);
-        Assert.True(tip.GetComponent<CanvasGroup>().alpha > 0.99f);
+        Assert.True(Alpha(tip) > 0.99f);
     }
 }

@@ -5,7 +5,7 @@ using static MediaPlayerCtrl.MEDIAPLAYER_STATE;
 public class VideoTapTests
 {
     [Fact]
-    public void TapsPauseResumeAndReplayADoubleTapGoesFullScreenAndClosingReopensTheButtons()
+    public void TapsPauseResumeAndReplayADoubleTapGoesFullScreenAndClosingHidesItAndReopensTheButtons()
     {
         var s = Phone.Start(0.5f);
         var player = s.mediaPlayer.GetComponent<MediaPlayerCtrl>();
@@ -52,7 +52,7 @@ public class VideoTapTests
         Assert.DoesNotContain(Host.GuiDrawn, g => g.style == style);
         playback.CloseFull();
         Host.Step();
-        Assert.False(player.m_bFullScreen);
+        Assert.False(player.m_bFullScreen || playback.mpc_full.activeSelf);
         Assert.Single(Host.GuiDrawn, g => g.style == style);
         Assert.Empty(Host.Errors);
     }

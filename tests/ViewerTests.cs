@@ -3,18 +3,25 @@ using Xunit;
 
 public class ViewerTests
 {
-    [Fact]
-    public void TheViewerFadesInOnOpenAndOutOnCloseThenHidesCallingBackEachTime()
+    int added;
+
+    IxvalinUIViewerOperat Viewer(ViewerSettings settings)
     {
         Phone.Reset();
         var go = new GameObject("Viewer", typeof(RectTransform));
         go.SetActive(false);
-        var cg = go.AddComponent<CanvasGroup>();
-        cg.alpha = 0;
+        go.AddComponent<CanvasGroup>().alpha = 0;
         var viewer = go.AddComponent<IxvalinUIViewerOperat>();
-        viewer.viewSettings = new ViewerSettings { fadeSpeed = 0.05f, fadeTime = 0.5f };
-        int added = 0;
+        viewer.viewSettings = settings;
         viewer.addItemFunction = () => added++;
+        return viewer;
+    }
+
+    [Fact]
+    public void TheViewerFadesInOnOpenAndOutOnCloseThenHidesCallingBackEachTime()
+    {
+        var viewer = Viewer(new ViewerSettings { fadeSpeed = 0.05f, fadeTime = 0.5f });
+        var (go, cg) = (viewer.gameObject, viewer.GetComponent<CanvasGroup>());
 
         viewer.OnViewerTrigger(false);
         Assert.True(go.activeSelf);
@@ -34,5 +41,26 @@ public class ViewerTests
         Assert.Equal(2, added);
         Assert.False(go.activeSelf);
         Assert.Empty(Host.Errors);
+    }
+
+    [Theory]
+    [InlineData(ViewerSettings.PopAnimation.Line)]
+    [InlineData(ViewerSettings.PopAnimation.Pop)]
+    public void ALineOrPopViewerScalesOpenAndShutThenHidesCallingBackEachTime(ViewerSettings.PopAnimation how)
+    {
+        var viewer = Viewer(new ViewerSettings { scallingSpeed = 10, fadeTime = 0.5f, popAnimation = how });
+        viewer.transform.localScale = new Vector3(1, 0, 1);
+        viewer.OnViewerTrigger(false);
+        Host.Run(0.2f);
+        Assert.InRange(viewer.transform.localScale.y, 0.5f, 0.99f);
+        Host.Run(0.5f);
+        Assert.True(viewer.transform.localScale.y > 0.99f);
+        Assert.Equal(1, added);
+
+        viewer.OnViewerTrigger(true);
+        Host.Run(0.7f);
+        Assert.True(viewer.transform.localScale.y < 0.01f);
+        Assert.Equal(2, added);
+        Assert.False(viewer.gameObject.activeSelf);
     }
 }

@@ -7,7 +7,7 @@ public class WebViewTests
     static string[] Bar() => Host.GuiDrawn.Where(g => g.kind == "Button").Select(g => g.text).ToArray();
 
     [Fact]
-    public void APosterButtonOpensItsLinkAndTheBarsCloseButtonClosesIt()
+    public void APosterButtonOpensItsLinkTheBarGoesBackForwardAndReloadsAndItsCloseButtonClosesIt()
     {
         var s = Phone.Start();
         var web = s.webView.GetComponent<OpenWebView>();
@@ -21,8 +21,12 @@ public class WebViewTests
         Assert.True(web.IsWebOpen());
         Assert.Equal(new[] { "close", "back", "forward", "reload" }, Bar());
 
-        Host.Click(135, 67);
+        web.Open("https://example.com/shop", true);
+        foreach (var x in new[] { 135, 135, 405, 405, 675, 135 }) { Host.Click(x, 67); Host.Step(); }
+        web.Open("https://example.com/news", true);
+        Host.Click(405, 67);
         Host.Step();
+        Assert.Equal(new[] { "/", "/shop", "/", "/shop", "/shop", "/", "/news" }.Select(p => "https://example.com" + p), Host.OpenedUrls);
         Assert.True(web.IsWebOpen());
         Host.Click(945, 67);
         Host.Step();

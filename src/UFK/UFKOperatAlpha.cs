@@ -17,11 +17,6 @@ namespace UFK
         public AlphaSetting alphaSetting;
         public AutoHideSettings autoSettings;
         /// <summary>
-        /// Holds the opposite of the state picked at first initialization and never changes after
-        /// that.
-        /// </summary>
-        private CurrentStauts cs;
-        /// <summary>
         /// 按钮操作
         /// </summary>
         public override void UFKFuncInvoke(GameObject go)
@@ -29,20 +24,6 @@ namespace UFK
             if (!bInitialed)
             {
                 UFKFuncInitial(go);
-            }
-            // When currentStauts has come round to cs, it is flipped before the fade, so the fade
-            // direction is chosen here.
-            if (cs == currentStauts)
-            {
-                switch (currentStauts)
-                {
-                    case CurrentStauts.Pop:
-                        currentStauts = CurrentStauts.Push;
-                        break;
-                    case CurrentStauts.Push:
-                        currentStauts = CurrentStauts.Pop;
-                        break;
-                }
             }
             // Coroutines start only on active objects, so both objects are activated first; if a
             // parent is inactive, no fade runs.
@@ -84,12 +65,10 @@ namespace UFK
             if (gameObject.activeInHierarchy)
             {
                 currentStauts = CurrentStauts.Pop;
-                cs = CurrentStauts.Push;
             }
             else
             {
                 currentStauts = CurrentStauts.Push;
-                cs = CurrentStauts.Pop;
             }
             bInitialed = true;
         }
@@ -121,8 +100,10 @@ namespace UFK
                 switch (alphaSetting.componentType)
                 {
                     case AlphaSetting.ComponentType.Image:
+                        ImageOperate(GetTargetValue());
                         break;
                     case AlphaSetting.ComponentType.Text:
+                        TextOperate(GetTargetValue());
                         break;
                     case AlphaSetting.ComponentType.CanvasGroup:
                         CanvasGroupOperate(GetTargetValue());
@@ -147,8 +128,10 @@ namespace UFK
                 switch (alphaSetting.componentType)
                 {
                     case AlphaSetting.ComponentType.Image:
+                        ImageOperate(GetTargetValue());
                         break;
                     case AlphaSetting.ComponentType.Text:
+                        TextOperate(GetTargetValue());
                         break;
                     case AlphaSetting.ComponentType.CanvasGroup:
                         CanvasGroupOperate(GetTargetValue());
@@ -210,7 +193,7 @@ namespace UFK
 
         private void TextOperate(float targetValue)
         {
-            float newAlpha = Mathf.Lerp(text.color.a, targetValue, Time.time);
+            float newAlpha = Mathf.Lerp(text.color.a, targetValue, alphaSetting.transitionSpeed * Time.deltaTime);
             text.color = new Color(text.color.r, text.color.g, text.color.b, newAlpha);
         }
 
