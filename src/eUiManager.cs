@@ -307,7 +307,7 @@ public class eUiManager : MonoBehaviour
 	}
     public void OnShowNetErrorTip(bool show)
     {
-		netErrorTip.SetActive(show);
+        netErrorTip.SetActive(show);
     }
 
 	public void OnShowCanUseTip(bool show)
@@ -316,15 +316,15 @@ public class eUiManager : MonoBehaviour
 	}
 
     /// <summary>
-    /// A forced update hides the Cancel button, so the tip can only be left by updating.
+    /// A forced update hides the Cancel button, so the app can't be started without updating.
     /// </summary>
     public void OnShowUpdateTip(bool show, bool forcet, string currentVer, string newVer, string updatinfo)
     {
         updateTip.SetActive(show);
         if (show)
         {
-			updateTipText.text = "当前版本: " + currentVer + "\n最新版本: " + newVer + "\n" + updatinfo;
-			updateCancelButton.SetActive(!forcet);
+            updateTipText.text = "当前版本: " + currentVer + "\n最新版本: " + newVer + "\n" + updatinfo;
+            updateCancelButton.SetActive(!forcet);
         }
     }
 
