@@ -196,9 +196,11 @@ public static class SceneBuilder
         ui.modelScaButton_Push = Make("Sca_Push", buttons, typeof(Button));
         // The tips and the menu button, hidden until the version check or the data-set loader shows them.
         ui.linkTip = Tip("LinkTip", canvas.transform, out ui.linkTipText);
-        ui.netErrorTip = Tip("NetErrorTip", canvas.transform, out _, ("Restart", version.OnClickRestart));
+        // Restart and Cancel first hide their own tip; Update hides nothing, so a forced update keeps blocking.
+        ui.netErrorTip = Tip("NetErrorTip", canvas.transform, out _, ("Restart", () => { ui.netErrorTip.SetActive(false); version.OnClickRestart(); }));
         ui.canUseTip = Tip("CanUseTip", canvas.transform, out _);
-        ui.updateTip = Tip("UpdateTip", canvas.transform, out ui.updateTipText, ("Update", version.OnClickUpdate), ("Cancel", version.OnClickCancel));
+        ui.updateTip = Tip("UpdateTip", canvas.transform, out ui.updateTipText, ("Update", version.OnClickUpdate),
+            ("Cancel", () => { ui.updateTip.SetActive(false); version.OnClickCancel(); }));
         ui.updateCancelButton = ui.updateTip.transform.Find("Cancel").gameObject;
         ui.menuButton = Make("MenuButton", canvas.transform, typeof(Button));
         ui.menuButton.SetActive(false);
