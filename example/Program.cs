@@ -20,13 +20,14 @@ public static class SceneBuilder
         public GameObject appManager, imageTargetManager, localTarget, camera, mediaPlayer, webView, favorites;
     }
 
-    /// <summary>Fresh folders for the phone under root and the server's content copied to
-    /// root/server with its {content} token made a file:// URL; returns the service reply's URL.</summary>
+    /// <summary>The phone's folders under root, kept as the last start left them, and the server's
+    /// content laid afresh in root/server with its {content} token made a file:// URL; returns the
+    /// service reply's URL.</summary>
     public static string LayContent(string root)
     {
         CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-        if (Directory.Exists(root)) Directory.Delete(root, true);
         string server = Path.Combine(root, "server");
+        if (Directory.Exists(server)) Directory.Delete(server, true);
         Directory.CreateDirectory(server);
         foreach (var file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "content")))
         {
@@ -226,6 +227,11 @@ public static class SceneBuilder
         var controller = Make("UIController", canvas.transform).AddComponent<UIController>();
         controller.cc = Make("OpenTracking", canvas.transform, typeof(Button));
         controller.ca = Make("CloseTracking", canvas.transform, typeof(Button));
+        // Wired as the scene's inspector wires them; tracking starts closed, so CloseTracking starts hidden.
+        var targets = s.imageTargetManager.GetComponent<eImageTargetManager>();
+        controller.cc.GetComponent<Button>().onClick.AddListener(targets.OnClick_OpenTracking);
+        controller.ca.GetComponent<Button>().onClick.AddListener(() => { controller.ca.SetActive(false); controller.cc.SetActive(true); targets.OnClick_CloseTracking(); });
+        controller.ca.SetActive(false);
         controller.ri = shot.ri;
         controller.tips = Make("Tips", canvas.transform, typeof(UFKOperatAlpha));
         controller.resultTips = Make("ResultTips", canvas.transform, typeof(UFKOperatAlpha)).GetComponent<UFKOperatAlpha>();
@@ -404,9 +410,17 @@ public static class Program
                     if (arg == null) target.SendMessage(w[2]); else target.SendMessage(w[2], arg);
                     Host.Step();
                     break;
+                case "button":
+                    var clicked = GameObject.Find(w[1]);
+                    if (clicked != null && w.Length > 2) clicked = int.Parse(w[2]) < clicked.transform.childCount ? clicked.transform.GetChild(int.Parse(w[2])).gameObject : null;
+                    var button = clicked != null ? clicked.GetComponent<Button>() : null;
+                    if (button == null) { Console.WriteLine("no button " + w[1]); break; }
+                    Host.ClickButton(button);
+                    Host.Step();
+                    break;
                 case "state": SceneBuilder.PrintState(Console.Out); break;
                 case "quit": return;
-                default: Console.WriteLine("commands: wait S, see NAME, lose NAME, tap X Y, drag DX DY N, click X Y, press OBJECT METHOD [ARG], key escape, state, quit"); break;
+                default: Console.WriteLine("commands: wait S, see NAME, lose NAME, tap X Y, drag DX DY N, click X Y, press OBJECT METHOD [ARG], button PATH [N], key escape, state, quit"); break;
             }
             if (Host.Quitted) { Console.WriteLine("the app quit"); return; }
         }

@@ -19,6 +19,7 @@ static class Phone
         Host.Platform = RuntimePlatform.Android;
         Host.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         Host.SetScreen(1080, 1920);
+        if (Directory.Exists(Root)) Directory.Delete(Root, true);
         return SceneBuilder.LayContent(Root);
     }
 
