@@ -34,21 +34,21 @@ public class eVersionUpdate : MonoBehaviour {
 	// Goes on as an app with no update to take: loads the cloud data set, or starts recognition.
 	void GoOn()
 	{
-                //云端 数据更新
-                if(appManager.IsCloudData)
-				{
-                    //显示 更新状态
-					uiManager.OnShowLinkTipText("正在更新数据-请稍后");
-					// After loading the data set, eDataSetManager gets this component so
-					// recognition can be started once loading ends.
-					uiManager.OnShowLinkTip(true);
-                    //加载 数据
-					GetComponent<eDataSetManager>().LoadDataSet(serviceData.DataSet,this,uiManager);
-				}
-				else {
-                    //本应用 无须更新
-					StartCoroutine(StarApp());
-				}
+		//云端 数据更新
+		if(appManager.IsCloudData)
+		{
+			//显示 更新状态
+			uiManager.OnShowLinkTipText("正在更新数据-请稍后");
+			// After loading the data set, eDataSetManager gets this component so
+			// recognition can be started once loading ends.
+			uiManager.OnShowLinkTip(true);
+			//加载 数据
+			GetComponent<eDataSetManager>().LoadDataSet(serviceData.DataSet,this,uiManager);
+		}
+		else {
+			//本应用 无须更新
+			StartCoroutine(StarApp());
+		}
 	}
 
 	void CheckAppVersion()
@@ -116,8 +116,7 @@ public class eVersionUpdate : MonoBehaviour {
 			}
         }
         else{
-            // On a request error nothing further starts, so recognition waits until OnClickRestart
-            // or OnClickCancel.
+            // On a request error nothing further starts, so recognition waits until OnClickRestart.
             Debug.Log("Link Servis Error...Jump... " + www.error);
         }
         
