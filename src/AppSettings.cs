@@ -1,5 +1,7 @@
 using UnityEngine;
 using System;
+using System.Globalization;
+using System.Text.RegularExpressions;
 public class eScrviceParser
 {
     private const string ANDROIDVER = "android version";
@@ -17,27 +19,26 @@ public class eScrviceParser
     }
 
     /// <summary>
-    /// Splits the reply on commas and each item on colons, so any value containing a comma is cut
-    /// short. Keys not listed are ignored and their properties keep their defaults.
+    /// Splits the reply on the commas outside quotes and each item at its first colon, so values may
+    /// hold commas and colons. Keys not listed are ignored and their properties keep their defaults.
     /// </summary>
     public eService ParserServiceData(string val)
     {
         eService t = new eService();
-        string[] items = val.Split(',');
+        string[] items = Regex.Split(val, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
         foreach (var item in items)
         {
             // Items with no colon are skipped, so a bracket or an empty piece between commas adds
             // nothing.
-            string[] temp = item.Split(':');
+            string[] temp = item.Split(new[] { ':' }, 2);
             if(temp.Length > 1)
             {
                 string tmp0 = GetJSONValue(temp[0]);
                 if (tmp0.Equals(ANDROIDVER))
                 {
-                    // float.Parse uses the current culture, so a decimal point can be read
-                    // differently on some devices. Text that is not a number throws and stops the
-                    // whole parse.
-                    t.SetVersion(float.Parse(GetJSONValue(temp[1])));
+                    // The version is read with a dot, whatever the device's culture. Text that is not
+                    // a number throws and stops the whole parse.
+                    t.SetVersion(float.Parse(GetJSONValue(temp[1]), CultureInfo.InvariantCulture));
                 }
                 else if (tmp0.Equals(ANDROIDINFO))
                 {

@@ -469,6 +469,12 @@ public class eLoadTargetData : MonoBehaviour
             isTargetDone = IsLoadDone();
             isTargetLoad = !isTargetDone;
         }
+        else
+        {
+            // No record: the overlay goes and the target is closed, as its close button does.
+            loadObject.SetActive(false);
+            imageTarget.CloseTarget();
+        }
     }
     /// <summary>
     /// Stays false until the target phase has begun, even if every entry is already marked done.

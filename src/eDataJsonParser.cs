@@ -1,15 +1,17 @@
 using System;
+using System.Text.RegularExpressions;
 
 public class eDataJsonParser
 {
     /// <summary>
-    /// Every comma-separated piece must contain a pair of quotes. If quotes are missing,
-    /// GetJSONValue throws, because the length works out negative.
+    /// Splits on the commas outside quotes, so a value may hold commas. Every piece must contain a
+    /// pair of quotes. If quotes are missing, GetJSONValue throws, because the length works out
+    /// negative.
     /// </summary>
     public eDataJson ParserDataJson(string val)
     {
         eDataJson data = new eDataJson();
-        string[] arr = val.Split(',');
+        string[] arr = Regex.Split(val, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
         foreach (var str in arr)
         {
             string val2 = GetJSONValue(str);

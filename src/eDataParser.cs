@@ -1,7 +1,10 @@
 using System;
+using System.Globalization;
+using System.Text.RegularExpressions;
 
 /// <summary>
-/// Splits a flat record on commas, then colons. Values that contain commas break the record apart.
+/// Splits a flat record on the commas outside quotes, then each pair at its first colon, so values
+/// may hold commas and colons.
 /// </summary>
 public class eDataParser
 {
@@ -40,11 +43,11 @@ public class eDataParser
     public eData ParserTargetData(string val)
     {
         eData data = new eData();
-        string[] arr = val.Split(',');
+        string[] arr = Regex.Split(val, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
         foreach (var str in arr)
         {
-            // Values can contain colons, as URLs do, so some keys rejoin the later pieces.
-            string[] arr2 = str.Split(':');
+            // Values can contain colons, as URLs do, so only the key's colon splits the pair.
+            string[] arr2 = str.Split(new[] { ':' }, 2);
             if (arr2.Length > 1)
             {
 
@@ -56,9 +59,9 @@ public class eDataParser
                 }
                 else if (key.Equals(LOSTTRACKING))
                 {
-                    // Parsing uses the current culture. A malformed number throws and stops the
-                    // whole record.
-                    data.SetLostTracking(float.Parse(GetJSONValue(arr2[1])));
+                    // Numbers are read with a dot, whatever the device's culture. A malformed number
+                    // throws and stops the whole record.
+                    data.SetLostTracking(float.Parse(GetJSONValue(arr2[1]), CultureInfo.InvariantCulture));
                 }
                 else if (key.Equals(ISCONTROLLER))
                 {
@@ -146,15 +149,15 @@ public class eDataParser
                 }
                 else if (key.Equals(VIDEOPOSX))
                 {
-                    data.SetVideoPosX(float.Parse(GetJSONValue(arr2[1])));
+                    data.SetVideoPosX(float.Parse(GetJSONValue(arr2[1]), CultureInfo.InvariantCulture));
                 }
                 else if (key.Equals(VIDEOPOSY))
                 {
-                    data.SetVideoPosY(float.Parse(GetJSONValue(arr2[1])));
+                    data.SetVideoPosY(float.Parse(GetJSONValue(arr2[1]), CultureInfo.InvariantCulture));
                 }
                 else if (key.Equals(VIDEOSIZE))
                 {
-                    data.SetVideoSize(float.Parse(GetJSONValue(arr2[1])));
+                    data.SetVideoSize(float.Parse(GetJSONValue(arr2[1]), CultureInfo.InvariantCulture));
                 }
                 else if (key.Equals(ANDROIDMODEL))
                 {
@@ -223,7 +226,7 @@ public class eDataParser
         {
             foreach (var str in arr)
             {
-                string[] arr2 = str.Split(':');
+                string[] arr2 = str.Split(new[] { ':' }, 2);
                 if (arr2.Length > 1)
                 {
 
@@ -235,7 +238,7 @@ public class eDataParser
                         if (key.Equals("button " + i.ToString() + BUTTONURL))
                         {
                             string val2 = string.Empty;
-                            // Puts back the first colon, the same way the single-value keys do.
+                            // Takes the whole value, colons and all, as the single-value keys do.
                             for (int i5 = 1; i5 < arr2.Length; ++i5)
                             {
                                 val2 += arr2[i5];
@@ -261,19 +264,19 @@ public class eDataParser
                         }
                         else if (key.Equals("button " + i.ToString() + BUTTONX))
                         {
-                            data.SetButtonPosX(i, float.Parse(GetJSONValue(arr2[1])));
+                            data.SetButtonPosX(i, float.Parse(GetJSONValue(arr2[1]), CultureInfo.InvariantCulture));
                         }
                         else if (key.Equals("button " + i.ToString() + BUTTONY))
                         {
-                            data.SetButtonPosY(i, float.Parse(GetJSONValue(arr2[1])));
+                            data.SetButtonPosY(i, float.Parse(GetJSONValue(arr2[1]), CultureInfo.InvariantCulture));
                         }
                         else if (key.Equals("button " + i.ToString() + BUTTONWIDTH))
                         {
-                            data.SetButtonWidth(i, float.Parse(GetJSONValue(arr2[1])));
+                            data.SetButtonWidth(i, float.Parse(GetJSONValue(arr2[1]), CultureInfo.InvariantCulture));
                         }
                         else if (key.Equals("button " + i.ToString() + BUTTONHEIGHT))
                         {
-                            data.SetButtonHeight(i, float.Parse(GetJSONValue(arr2[1])));
+                            data.SetButtonHeight(i, float.Parse(GetJSONValue(arr2[1]), CultureInfo.InvariantCulture));
                         }
                     }
 

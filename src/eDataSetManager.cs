@@ -22,11 +22,10 @@ public class eDataSetManager : MonoBehaviour
 
     private void Start()
     {
-        // In the Windows editor, files go under the project's Assets folder. That path has no
-        // trailing slash, so joined names run straight on.
+        // In the Windows editor, files go under the project's Assets folder.
         if (Application.platform == RuntimePlatform.WindowsEditor)
         {
-            this.dataSetPath = Application.dataPath;
+            this.dataSetPath = Application.dataPath + "/";
         }
         else
         {
@@ -229,12 +228,17 @@ public class eDataSetManager : MonoBehaviour
     {
         WWW www = new WWW(url);
         yield return www;
-        // On a request error nothing is flagged, so loading never starts.
+        // On a request error the link tip gives way to the network tip, whose Restart checks again.
         if (www.error == null)
         {
             eDataSetParser parser = new eDataSetParser();
             this.dataset = parser.ParserDataSet(www.text);
             this.userJsonDone = true;
+        }
+        else
+        {
+            this.uiManager.OnShowLinkTip(false);
+            this.uiManager.OnShowNetErrorTip(true);
         }
     }
 

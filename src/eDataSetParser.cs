@@ -1,7 +1,9 @@
 using System;
+using System.Text.RegularExpressions;
 
 /// <summary>
-/// Parses number, then x0/d0/j0/v0 style keys, one pair for each data set.
+/// Parses number, then x0/d0/j0/v0 style keys, one pair for each data set. Only the commas outside
+/// quotes separate pairs.
 /// </summary>
 public class eDataSetParser
 {
@@ -18,10 +20,10 @@ public class eDataSetParser
     public eDataSet ParserDataSet(string val)
     {
         eDataSet data = new eDataSet();
-        string[] arr = val.Split(',');
+        string[] arr = Regex.Split(val, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
         foreach (var str in arr)
         {
-            string[] arr2 = str.Split(':');
+            string[] arr2 = str.Split(new[] { ':' }, 2);
             if (arr2.Length > 1)
             {
 
@@ -42,7 +44,7 @@ public class eDataSetParser
         {
             foreach (var str in arr)
             {
-                string[] arr2 = str.Split(':');
+                string[] arr2 = str.Split(new[] { ':' }, 2);
                 if (arr2.Length > 1)
                 {
 
@@ -54,7 +56,7 @@ public class eDataSetParser
                         if (key.Equals(XML + i.ToString()))
                         {
                             string val2 = string.Empty;
-                            // Rejoins only the first colon, which keeps values like URLs whole.
+                            // The value is all after the key's colon, so URLs keep every colon.
                             for (int i2 = 1; i2 < arr2.Length; ++i2)
                             {
                                 val2 += arr2[i2];

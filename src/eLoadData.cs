@@ -268,5 +268,6 @@ public class eLoadData : MonoBehaviour {
 			// object.
 			_isLoading = false;
         }
+		targetData.Dispose();
 	}
 }

@@ -116,10 +116,17 @@ public class eVersionUpdate : MonoBehaviour {
 			}
         }
         else{
-            // On a request error nothing further starts, so recognition waits until OnClickRestart.
+            // A request error is met as no network is: the network tip (Restart checks again) for
+            // cloud data, else recognition starts.
             Debug.Log("Link Servis Error...Jump... " + www.error);
+            if(appManager.IsCloudData){
+                uiManager.OnShowNetErrorTip(true);
+            }
+            else{
+                StartCoroutine(StarApp());
+            }
         }
-        
+        www.Dispose();
     }
 
     //开始应用

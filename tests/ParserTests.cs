@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Xunit;
 
 public class ParserTests
@@ -22,6 +23,26 @@ public class ParserTests
         Assert.Null(new eDataSetParser().ParserDataSet("{\"x0\": \"http://h/a.xml\"}").xml);
 
         Assert.Equal(new[] { "http://h/a.json", "file:///b.json" }, new eDataJsonParser().ParserDataJson("[\"http://h/a.json\", \"file:///b.json\"]").Json);
+    }
+
+    [Fact]
+    public void ValuesKeepTheirCommasAndColonsAndNumbersTheirDotWhateverTheCulture()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        (comma.NumberFormat.NumberDecimalSeparator, comma.NumberFormat.NumberGroupSeparator) = (",", ".");
+        CultureInfo.CurrentCulture = comma;
+        try
+        {
+            Assert.Equal(1.5f, new eScrviceParser().ParserServiceData("{\"android version\": \"1.5\"}").Version);
+            var data = new eDataParser().ParserTargetData("{\"title\": \"Sale, 50%\", \"lost tracking\": \"2.5\", \"video url\": \"http://h:8080/a,b.mp4\", " +
+                "\"button num\": \"1\", \"button 0 link\": \"http://h:8080/x\", \"button 0 x\": \"0.3\"}");
+            Assert.Equal(("Sale, 50%", 2.5f, "http://h:8080/a,b.mp4"), (data.Title, data.LostTracking, data.Video));
+            Assert.Equal(("http://h:8080/x", 0.3f), (data.ButtonLink[0], data.ButtonPosX[0]));
+            Assert.Equal("http://h:8080/s.xml", new eDataSetParser().ParserDataSet("{\"number\": \"1\", \"x0\": \"http://h:8080/s.xml\"}").xml[0]);
+            Assert.Equal(new[] { "http://h/a,b.json", "http://h/c.json" }, new eDataJsonParser().ParserDataJson("[\"http://h/a,b.json\", \"http://h/c.json\"]").Json);
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 
     [Theory]

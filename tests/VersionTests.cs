@@ -55,15 +55,26 @@ public class VersionTests
         Assert.Equal(shown, string.Join(" ", Tips.Where(t => GameObject.Find("Canvas/" + t) != null)));
     }
 
-    [Fact]
-    public void AnUnreachableServiceStartsNothing()
+    [Theory]
+    [InlineData("service.json", true)]
+    [InlineData("service.json", false)]
+    [InlineData("datasets.json", true)]
+    public void AFailedRequestShowsTheNetworkTipOrStartsAnAppWithoutCloudData(string failing, bool cloud)
     {
         string url = Phone.Reset();
-        var scene = SceneBuilder.Build(url + ".missing");
+        string file = Path.Combine(Phone.Root, "server", failing);
+        File.Move(file, file + ".away");
+        var scene = SceneBuilder.Build(url, cloud);
         Host.Step();
         scene.imageTargetManager.GetComponent<eImageTargetManager>().OneRecognition(false);
         Host.Run(3f);
-        Assert.False(Scanning());
-        Assert.Contains(Host.Logs, l => l.StartsWith("Link Servis Error"));
+        Assert.Equal(!cloud, Scanning());
+        Loaded(false, cloud ? "NetErrorTip" : "");
+        if (!cloud) return;
+        File.Move(file + ".away", file);
+        Host.ClickButton(GameObject.Find("Canvas/NetErrorTip/Restart").GetComponent<UnityEngine.UI.Button>());
+        Host.Run(3f);
+        Assert.True(Scanning());
+        Loaded(true, "MenuButton");
     }
 }

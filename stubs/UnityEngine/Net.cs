@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 namespace UnityEngine;
 
 // A real fetch on a background task: file:// from disk, http(s):// with HttpClient.
-public class WWW : CustomYieldInstruction
+public class WWW : CustomYieldInstruction, IDisposable
 {
     static readonly HttpClient client = new();
     readonly string url;
@@ -61,6 +61,9 @@ public class WWW : CustomYieldInstruction
 
     // A new texture on each read, as Unity's.
     public Texture2D texture { get { var t = new Texture2D(2, 2); t.LoadImage(bytes); return t; } }
+
+    // Releases the downloaded bytes.
+    public void Dispose() => _bytes = null;
 
     public AudioClip audioClip => clip ?? (clip = new AudioClip { name = FileStem(), data = bytes });
     public AssetBundle assetBundle => bundle ?? (bundle = new AssetBundle(FileStem()));
