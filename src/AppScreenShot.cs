@@ -110,6 +110,8 @@ public class AppScreenShot : MonoBehaviour {
 		_fileName="/" + GetFileName();
 		int width = Screen.width;
 		int height = Screen.height;
+		// The last shot is released before the next one is taken.
+		if (_screenshot) Destroy(_screenshot);
 		_screenshot = new Texture2D(width,height,TextureFormat.RGB24,false);
 		_screenshot.ReadPixels(new Rect(0,0,width,height),0,0);
 		_screenshot.Apply();

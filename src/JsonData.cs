@@ -177,6 +177,17 @@ public class eLoadTargetData : MonoBehaviour
             Destroy(this);
         }
     }
+    // A loader dropped before its target is done takes the players it has built with it.
+    void OnDestroy()
+    {
+        if (isTargetLoad)
+        {
+            if (video != null) Destroy(video.gameObject);
+            if (eaudio != null) Destroy(eaudio.gameObject);
+            if (ui != null) Destroy(ui.gameObject);
+            if (targetPlayer != null) Destroy(targetPlayer.gameObject);
+        }
+    }
     public void InitLoadData(string json, eImageTarget e)
     {
         imageTarget = e;

@@ -53,8 +53,7 @@ public class OpenWebView : MonoBehaviour
                 {
                     if (_uiroot != null)
                     {
-                        // The UI root is only shown again on the skinned path. The plain-text
-                        // fallback leaves it hidden.
+                        // The UI root is shown again, as on the plain-text fallback below.
                         _uiroot.gameObject.SetActive(true);
                     }
                     _isOpen = false;
@@ -74,6 +73,10 @@ public class OpenWebView : MonoBehaviour
             {
                 if (GUI.Button(_closeButtonRect, "close"))
                 {
+                    if (_uiroot != null)
+                    {
+                        _uiroot.gameObject.SetActive(true);
+                    }
                     _isOpen = false;
                     Close();
                 }

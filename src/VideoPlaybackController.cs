@@ -145,6 +145,7 @@ public class VideoPlaybackController : MonoBehaviour
 
             mpc_full.SetActive(true);
             mpc.m_bFullScreen = true;
+            mWentToFullScreen = true;
 
             // The full-screen RawImage shows the same texture the target's player renders to.
             rawimage.texture = mpc.GetVideoTexture();

@@ -16,8 +16,7 @@ public class eFadeTween : MonoBehaviour
 
     public void FadeIn()
     {
-        // FadeIn and FadeOut share fadeTime. Starting one while the other runs makes both flags
-        // drive the same timer.
+        // FadeIn and FadeOut share fadeTime, so starting one stops the other.
         this.color.a = 0f;
         Renderer[] renders = this.renders;
         for (int i = 0; i < renders.Length; i++)
@@ -27,6 +26,7 @@ public class eFadeTween : MonoBehaviour
         }
         this.fadeTime = this.inTime;
         this.inFade = true;
+        this.outFade = false;
     }
 
     public void FadeOut()
@@ -40,6 +40,7 @@ public class eFadeTween : MonoBehaviour
         }
         this.fadeTime = this.outTime;
         this.outFade = true;
+        this.inFade = false;
     }
 
     private void Start()

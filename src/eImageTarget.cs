@@ -204,8 +204,9 @@ public class eImageTarget : MonoBehaviour {
 					// feed the same target.
 					Destroy(gameObject.GetComponent<eLoadTargetData>());
 				}
-				gameObject.AddComponent<eLoadTargetData>();
-				gameObject.GetComponent<eLoadTargetData>().InitLoadData(jsonUrl, this);
+				// The new loader is the one AddComponent returns: the old one stays on the object
+				// until the frame ends.
+				gameObject.AddComponent<eLoadTargetData>().InitLoadData(jsonUrl, this);
 			}
 		
 			if(fav){
@@ -470,9 +471,8 @@ public class eImageTarget : MonoBehaviour {
 		int currentcam = imageTargetManager.OnGetCurrentCamera();
 		transform.Find ("root/pos/rotation").transform.localScale = new Vector3(currentcam, 1f, 1f);
 		Vector3 size = transform.Find("root/Background").transform.localScale;
-		// Multiplies the current scale, so each call flips the background once more rather than
-		// setting an absolute value.
-		size.x *= currentcam;
+		// Sets the sign of the width from the camera, so each play leaves it the same.
+		size.x = Mathf.Abs(size.x) * currentcam;
 		transform.Find("root/Background").transform.localScale = size;
 	}
 	

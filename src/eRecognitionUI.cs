@@ -129,7 +129,7 @@ public class eRecognitionUI : MonoBehaviour
         recognitionRectU_90 = new Rect(recognitionRect_90.x, recognitionRect_90.y, recognitionRect_90.width, recognitionRect_90.width * 0.125f);
         recognitionRectD_90 = new Rect(recognitionRect_90.x, recognitionRect_90.yMax - recognitionRect_90.width * 0.125f, recognitionRect_90.width, recognitionRect_90.width * 0.125f);
 
-        recognitionRectC_90 = new Rect(height * 0.6f, width * 0.3f, height * 0.4f, height * 0.1f);
+        recognitionRectC_90 = new Rect(height * 0.3f, width * 0.6f, height * 0.4f, height * 0.1f);
         lineRect_90 = new Rect(recognitionRect_90.x, recognitionRect_90.y, recognitionRect_90.width, recognitionRect_90.width * 0.0625f);
 
         lineRectTarPos_90 = new Vector2(recognitionRect_90.x, recognitionRect_90.yMax - lineRect_90.height);
@@ -248,9 +248,8 @@ public class eRecognitionUI : MonoBehaviour
     private void CreatedDot()
     {
         Rect r = new Rect();
-        // Random.Range with floats includes both ends. The upper bound is the line width, not its
-        // right edge, so dots fall between x and width.
-        r.position = new Vector2(Random.Range(lineRect.x, lineRect.width), lineRect.y);
+        // Random.Range with floats includes both ends, so dots fall anywhere along the line.
+        r.position = new Vector2(Random.Range(lineRect.x, lineRect.xMax), lineRect.y);
         int size = Random.Range(15, 25);
         r.size = new Vector2(size, size);
         dot.Add(r);
@@ -267,7 +266,7 @@ public class eRecognitionUI : MonoBehaviour
     private void CreatedLeftDot()
     {
         Rect r = new Rect();
-        r.position = new Vector2(Random.Range(lineRect_90.x, lineRect_90.width), lineRect_90.y);
+        r.position = new Vector2(Random.Range(lineRect_90.x, lineRect_90.xMax), lineRect_90.y);
         int size = Random.Range(15, 25);
         r.size = new Vector2(size, size);
         dot.Add(r);

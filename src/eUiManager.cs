@@ -173,7 +173,7 @@ public class eUiManager : MonoBehaviour
 		menuScreen.gameObject.SetActive(true);
 		if (enter)
 		{
-			menuScreen.Play("BlackMask_E");
+			menuScreen.Play("MenuScreen_E");
 		}
 		else
 		{

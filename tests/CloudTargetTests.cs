@@ -75,6 +75,20 @@ public class CloudTargetTests
     }
 
     [Fact]
+    public void ATargetClosedWhileLoadingAndFoundAgainLoadsAfresh()
+    {
+        var s = Phone.Start();
+        SceneBuilder.See("poster");
+        LocalTargetTests.Manager(s).OnClick_CloseCurrentTarget();
+        SceneBuilder.Lose("poster");
+        SceneBuilder.See("poster");
+        Host.Run(1.5f);
+        var poster = GameObject.Find("poster");
+        Assert.False(poster.transform.Find("root/Loading").gameObject.activeSelf);
+        Assert.Equal(Playing, poster.GetComponentInChildren<VideoPlaybackBehaviour>().CurrentState);
+    }
+
+    [Fact]
     public void AFailedDownloadNeverShowsTheTarget()
     {
         Phone.Start();

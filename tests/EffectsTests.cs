@@ -90,6 +90,15 @@ public class EffectsTests
         Assert.InRange(first.material.color.a, 0.45f, 0.55f);
         Host.Run(0.3f);
         Assert.Equal(0f, first.material.color.a);
+
+        // A fade-in started halfway through a fade-out takes over from it.
+        fade.FadeOut();
+        Host.Run(0.25f);
+        fade.FadeIn();
+        Host.Run(0.5f);
+        Assert.InRange(first.material.color.a, 0.45f, 0.55f);
+        Host.Run(0.6f);
+        Assert.Equal(1f, first.material.color.a);
     }
 
     [Fact]

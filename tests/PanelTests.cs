@@ -17,7 +17,7 @@ public class PanelTests
     [InlineData("GameToCollect", false, "Collect=Collect_B BlackMask=BlackMask_E", "", "Collect")]
     [InlineData("IntoMenu", true, "BlackMask=BlackMask_E", "", "")]
     [InlineData("IntoMenu", false, "BlackMask=BlackMask_B", "", "BlackMask")]
-    [InlineData("IntoMainScreen", true, "MenuScreen=BlackMask_E", "", "")]
+    [InlineData("IntoMainScreen", true, "MenuScreen=MenuScreen_E", "", "")]
     [InlineData("IntoMainScreen", false, "BlackMask=BlackMask_B", "", "")]
     [InlineData("IntoAbout", true, "BlackMask=BlackMask_B MenuScreen=MenuScreen_E About=About_E", "", "MenuScreen BlackMask")]
     [InlineData("IntoAbout", false, "About=About_B MenuScreen=MenuScreen_B BlackMask=BlackMask_E", "", "About")]

@@ -26,7 +26,7 @@ public class RecognitionUITests
             Host.Step(0.1f);
             var line = Line(out int dots);
             Assert.Equal(new Rect(108, line.y, 864, 54), line);
-            Assert.All(Overlay().Take(dots), d => Assert.InRange(d.rect.x, 108f, 864f));
+            Assert.All(Overlay().Take(dots), d => Assert.InRange(d.rect.x, 108f, 972f));
             ys.Add(line.y);
             most = System.Math.Max(most, dots);
         }

@@ -57,6 +57,37 @@ public class UFKTests
         Assert.Empty(Host.Errors);
     }
 
+    [Fact]
+    public void APopAfterASinglePushFadesThatPanelOut()
+    {
+        Phone.Reset();
+        Button open = Button("Open"), close = Button("Close");
+        var panel = Panel<UFKOperatAlpha>("Panel", open);
+        var ui = new GameObject("UI").AddComponent<UIFrameworkManager>();
+        ui.ufkEvent.Add(new UFKEvent { btn = open, target = panel.gameObject, currentStauts = UIFrameworkOperation.CurrentStauts.Push });
+        ui.ufkEvent.Add(new UFKEvent { btn = close, target = panel.gameObject, currentStauts = UIFrameworkOperation.CurrentStauts.Pop });
+        Host.Step();
+        Host.ClickButton(open);
+        Host.Run(1.1f);
+        Host.ClickButton(close);
+        Assert.True(open.interactable);
+        Host.Run(1.1f);
+        Assert.False(panel.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void AnAutoHidingPanelShownAtSetupFadesOutAndStaysHidden()
+    {
+        Phone.Reset();
+        var tip = Panel<UFKOperatAlpha>("Tip", null, autoHide: true);
+        tip.gameObject.SetActive(true);
+        tip.GetComponent<CanvasGroup>().alpha = 1;
+        tip.UFKFuncInvoke(tip.gameObject);
+        Host.Run(3f);
+        Assert.False(tip.gameObject.activeSelf);
+        Assert.True(Alpha(tip) < 0.01f);
+    }
+
     [Theory]
     [InlineData(AlphaSetting.ComponentType.CanvasGroup)]
     [InlineData(AlphaSetting.ComponentType.Image)]

@@ -76,10 +76,10 @@ namespace UFK
         public override void UFKInvoked()
         {
             base.UFKInvoked();
-            if (autoSettings.autoHide)
+            // Only a fade-in (its status now flipped to Pop) is hidden again automatically.
+            if (autoSettings.autoHide && currentStauts == CurrentStauts.Pop)
             {
-                // A Pop fade with hideOfTheEnd deactivates the object, so it is reactivated before
-                // the auto-hide coroutine starts.
+                // Coroutines start only on active objects, so the object is made active first.
                 if (!gameObject.activeInHierarchy)
                 {
                     gameObject.SetActive(true);

@@ -27,6 +27,9 @@ namespace UFK
             ufko.triggerBtn.interactable = true;
             ufko.UFKFuncInvoke(go);
 
+            // The operation pushed before it goes too, when there is one.
+            if (ufkStack.Count <= 0)
+                return;
             ufko = ufkStack.Pop();
             ufko.UFKFuncInvoke(go);
 

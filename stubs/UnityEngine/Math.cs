@@ -171,6 +171,7 @@ public struct Rect
     public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
     public float yMin => y;
     public float yMax => y + height;
+    public float xMax => x + width;
     public Vector2 position { get => new Vector2(x, y); set { x = value.x; y = value.y; } }
     public Vector2 size { get => new Vector2(width, height); set { width = value.x; height = value.y; } }
     public bool Contains(Vector2 p) => p.x >= x && p.x < x + width && p.y >= y && p.y < y + height;
