@@ -372,7 +372,7 @@ public static class SceneBuilder
             o.WriteLine(indent + t.gameObject.name + " [" + string.Join(", ", parts) + "] " + t.position + tap);
             foreach (Transform child in t) Print(child, indent + "  ");
         }
-        foreach (var go in ((GameObject[])UnityEngine.Object.FindObjectsOfType(typeof(GameObject))).Where(g => g.transform.parent == null))
+        foreach (var go in UnityEngine.Object.FindObjectsOfType<GameObject>().Where(g => g.transform.parent == null))
             Print(go.transform, "");
         foreach (var root in new[] { Host.PhoneRoot, Host.PersistentDataPath })
             foreach (var f in Directory.GetFiles(root, "*", SearchOption.AllDirectories))

@@ -30,8 +30,8 @@ public class AppScreenShot : MonoBehaviour {
 	public bool bCanShare;
 	void Start () 
 	{
-		webView = (OpenWebView)FindObjectOfType (typeof(OpenWebView));
-		appManager = (eAppManager)FindObjectOfType (typeof(eAppManager));
+		webView = FindObjectOfType<OpenWebView>();
+		appManager = FindObjectOfType<eAppManager>();
 
 		if(Application.platform == RuntimePlatform.Android){
 			// The Android path is only set in ReturePath, so Android saves need that to have run

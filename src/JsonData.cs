@@ -154,7 +154,7 @@ public class eLoadTargetData : MonoBehaviour
 
     void Start()
     {
-        appManager = (eAppManager)FindObjectOfType(typeof(eAppManager));
+        appManager = FindObjectOfType<eAppManager>();
     }
     void Update()
     {

@@ -160,8 +160,7 @@ public class VideoPlaybackController : MonoBehaviour
     }
     VideoPlaybackBehaviour PickVideo(Vector3 screenPoint)
     {
-        VideoPlaybackBehaviour[] videos = (VideoPlaybackBehaviour[])
-            FindObjectsOfType(typeof(VideoPlaybackBehaviour));
+        VideoPlaybackBehaviour[] videos = FindObjectsOfType<VideoPlaybackBehaviour>();
 
         // Needs Camera.main. The first collider hit in FindObjectsOfType order wins, not the
         // nearest one. Every video needs a Collider.
@@ -183,8 +182,7 @@ public class VideoPlaybackController : MonoBehaviour
 
     MediaPlayerCtrl PickMediaVideo(Vector3 screenPoint)
     {
-        MediaPlayerCtrl[] videos = (MediaPlayerCtrl[])
-            FindObjectsOfType(typeof(MediaPlayerCtrl));
+        MediaPlayerCtrl[] videos = FindObjectsOfType<MediaPlayerCtrl>();
 
         // Same picking rules as PickVideo: first hit wins, within 10000 units, and each player
         // needs a Collider.
@@ -210,8 +208,7 @@ public class VideoPlaybackController : MonoBehaviour
     /// </summary>
     void PauseOtherVideos(VideoPlaybackBehaviour currentVideo)
     {
-        VideoPlaybackBehaviour[] videos =
-            (VideoPlaybackBehaviour[])FindObjectsOfType(typeof(VideoPlaybackBehaviour));
+        VideoPlaybackBehaviour[] videos = FindObjectsOfType<VideoPlaybackBehaviour>();
 
         foreach (VideoPlaybackBehaviour video in videos)
         {

@@ -29,8 +29,8 @@ public class eAppManager : MonoBehaviour {
             PathJavaClass = new AndroidJavaClass("com.t.getsdpath.GetSdPath");
         }
         CreateProbjectPath();
-        targetManager = (eImageTargetManager)FindObjectOfType(typeof(eImageTargetManager));
-        changeOverlay = (Change2DOverlay)FindObjectOfType(typeof(Change2DOverlay));
+        targetManager = FindObjectOfType<eImageTargetManager>();
+        changeOverlay = FindObjectOfType<Change2DOverlay>();
         
         // Focus starts with a single autofocus trigger and then switches to continuous mode.
         StartCoroutine(TriggerAutoFocusAndEnableContinuousFocusIfSet());
@@ -124,14 +124,14 @@ public class eAppManager : MonoBehaviour {
     void OnAllTracking(bool open)
     {
         // Update all eTrackHandle
-        eTrackableEventHandler[] eHandlers = GameObject.FindObjectsOfType(typeof(eTrackableEventHandler)) as eTrackableEventHandler[];
+        eTrackableEventHandler[] eHandlers = FindObjectsOfType<eTrackableEventHandler>();
         foreach (eTrackableEventHandler handler in eHandlers)
         {
             handler.OnTrackable(open);
         }
 
         // Update all models
-        eImageTarget[] targets = GameObject.FindObjectsOfType(typeof(eImageTarget)) as eImageTarget[];
+        eImageTarget[] targets = FindObjectsOfType<eImageTarget>();
         foreach (eImageTarget target in targets)
         {
             target.DestroyTargetObject();

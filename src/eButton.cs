@@ -18,7 +18,7 @@ public class eButton : MonoBehaviour {
             Debug.Log("Open URL :" + webUrl);
             if (webView == null)
             {
-                webView = (OpenWebView)FindObjectOfType(typeof(OpenWebView));
+                webView = FindObjectOfType<OpenWebView>();
             }
             webView.Open(webUrl, true);
         }

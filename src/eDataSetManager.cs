@@ -220,7 +220,7 @@ public class eDataSetManager : MonoBehaviour
         }
         // Average of all slot progress, each in the 0 to 1 range, given as a percent. An empty
         // list gives NaN and casts to an undefined int.
-        int x = (int)((p / (float)this.dataProgress.Count) * 100f);
+        int x = (int)((p / this.dataProgress.Count) * 100f);
         return x;
     }
 

@@ -32,7 +32,7 @@ public class eFavoriteManager : MonoBehaviour
         this._data = new FAVORITEDATA.DATA();
         this._data.item = new List<FAVORITEDATA.ITEM>();
         this.uiItem = (GameObject)Resources.Load("Prefabs/FavItem");
-        this.appmanager = (eAppManager)FindObjectOfType(typeof(eAppManager));
+        this.appmanager = FindObjectOfType<eAppManager>();
         this._xml = base.GetComponent<xml>();
         // Depends on an eAppManager in the scene; without one, Start throws.
         this.favoritePath = this.appmanager.GetProbjectPath();
@@ -118,7 +118,7 @@ public class eFavoriteManager : MonoBehaviour
 
     private void LoadFavoriteItem()
     {
-        this.sceneTarget = (ImageTargetBehaviour[])FindObjectsOfType(typeof(ImageTargetBehaviour));
+        this.sceneTarget = FindObjectsOfType<ImageTargetBehaviour>();
         if (this.useSceneTarget)
         {
             // Uses the inspector list. Each target needs a Renderer.

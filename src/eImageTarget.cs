@@ -84,8 +84,8 @@ public class eImageTarget : MonoBehaviour {
 	
 	void Awake(){
 		mTargetFound = false;
-		appManager = (eAppManager)FindObjectOfType(typeof(eAppManager));
-		imageTargetManager = (eImageTargetManager)FindObjectOfType(typeof(eImageTargetManager));
+		appManager = FindObjectOfType<eAppManager>();
+		imageTargetManager = FindObjectOfType<eImageTargetManager>();
 		GameObject backgroundObj = transform.Find("root/Background").gameObject;
 		backgroundRender = backgroundObj.GetComponent<Renderer>();
 		
@@ -443,7 +443,7 @@ public class eImageTarget : MonoBehaviour {
 	}
 	
 	private void OnAllTracking(){
-		eTrackableEventHandler[] arTarget = (eTrackableEventHandler[])FindObjectsOfType(typeof(eTrackableEventHandler));
+		eTrackableEventHandler[] arTarget = FindObjectsOfType<eTrackableEventHandler>();
 		foreach(eTrackableEventHandler tar in arTarget){
 			tar.OnTrackable(true);
 		}

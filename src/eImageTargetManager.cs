@@ -21,14 +21,14 @@ public class eImageTargetManager : MonoBehaviour {
 	
 	private int currentCamera = 1;
 	void Awake(){
-		appManager = (eAppManager)FindObjectOfType(typeof(eAppManager));
-		favoriteManager = (eFavoriteManager)FindObjectOfType(typeof(eFavoriteManager));
-		posManager = (eTargetPositionManager)FindObjectOfType(typeof(eTargetPositionManager));
-		touchController = (eTouchController)FindObjectOfType(typeof(eTouchController));
-		tarController = (eTargetController)FindObjectOfType(typeof(eTargetController));
-		uiManager = (eUiManager)FindObjectOfType(typeof(eUiManager));
-		screenShot = (AppScreenShot)FindObjectOfType(typeof(AppScreenShot));
-		webView = (OpenWebView)FindObjectOfType(typeof(OpenWebView));
+		appManager = FindObjectOfType<eAppManager>();
+		favoriteManager = FindObjectOfType<eFavoriteManager>();
+		posManager = FindObjectOfType<eTargetPositionManager>();
+		touchController = FindObjectOfType<eTouchController>();
+		tarController = FindObjectOfType<eTargetController>();
+		uiManager = FindObjectOfType<eUiManager>();
+		screenShot = FindObjectOfType<AppScreenShot>();
+		webView = FindObjectOfType<OpenWebView>();
 		
 		recognition = this.GetComponent<eRecognitionUI>();
 
@@ -181,7 +181,7 @@ public class eImageTargetManager : MonoBehaviour {
 	
 	//전체 타겟 검색.
 	public void OnOpenAllImageTarget(bool open){
-		eTrackableEventHandler[] arTarget = (eTrackableEventHandler[])FindObjectsOfType(typeof(eTrackableEventHandler));
+		eTrackableEventHandler[] arTarget = FindObjectsOfType<eTrackableEventHandler>();
 		foreach(eTrackableEventHandler tar in arTarget){
 			tar.gameObject.SetActive(open);
 		}
@@ -189,19 +189,19 @@ public class eImageTargetManager : MonoBehaviour {
 	
 	//타겟이 있다면 인식시킴.
 	private void OnImageTargetTracking(bool open){
-		eTrackableEventHandler[] arTarget = (eTrackableEventHandler[])FindObjectsOfType(typeof(eTrackableEventHandler));
+		eTrackableEventHandler[] arTarget = FindObjectsOfType<eTrackableEventHandler>();
 		foreach(eTrackableEventHandler tar in arTarget){
 			tar.OnTrackable(open);
 		}
 		//remove all target
-		eImageTarget[] arImageTarget = (eImageTarget[])FindObjectsOfType(typeof(eImageTarget));
+		eImageTarget[] arImageTarget = FindObjectsOfType<eImageTarget>();
 		foreach(eImageTarget target in arImageTarget){
 			target.DestroyTargetObject();	
 		}
 	}
 	
 	public void OnCloseTracker(bool state){
-		Vuforia.ImageTargetBehaviour[] arTargetBehaviour = (Vuforia.ImageTargetBehaviour[])FindObjectsOfType(typeof(Vuforia.ImageTargetBehaviour));
+		Vuforia.ImageTargetBehaviour[] arTargetBehaviour = FindObjectsOfType<Vuforia.ImageTargetBehaviour>();
 		foreach(Vuforia.ImageTargetBehaviour tar in arTargetBehaviour){
 			tar.enabled = state;
 		}

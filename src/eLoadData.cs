@@ -116,7 +116,7 @@ public class eLoadData : MonoBehaviour {
 	
 	public void Load(TARGETDATA.TargetLoadType t, string url, int i, eLoadTargetData tar){
 
-		appManager = (eAppManager)FindObjectOfType(typeof(eAppManager));
+		appManager = FindObjectOfType<eAppManager>();
 		
 		_isSave = false;
 		_isLoading = false;

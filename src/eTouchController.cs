@@ -188,7 +188,7 @@ public class eTouchController : MonoBehaviour {
 	/// </summary>
 	eButton PickButton (Vector3 screenPoint)
 	{
-		eButton[] btns = (eButton[])GameObject.FindObjectsOfType(typeof(eButton));
+		eButton[] btns = FindObjectsOfType<eButton>();
 		
 		Ray ray = Camera.main.ScreenPointToRay(screenPoint);
 		RaycastHit hitInfo = new RaycastHit();

@@ -11,7 +11,7 @@ public class eTrackableEventHandler : MonoBehaviour, ITrackableEventHandler
 	void Awake()
 	{
         //判断是否在展会
-		eAppManager Appmanager=(eAppManager) GameObject.FindObjectOfType(typeof(eAppManager));
+		eAppManager Appmanager=FindObjectOfType<eAppManager>();
 		// Assumes an eAppManager exists in the scene; exhibition mode leaves other targets
 		// recognisable.
 		IsExhibition= Appmanager.IsExhibition;
@@ -93,7 +93,7 @@ public class eTrackableEventHandler : MonoBehaviour, ITrackableEventHandler
 	void OffOtherTracking()
 	{
         //查找场景内所有  图像识别事件触发对象的 代码
-		eTrackableEventHandler[] handlers=(eTrackableEventHandler[])GameObject.FindObjectsOfType(typeof(eTrackableEventHandler));
+		eTrackableEventHandler[] handlers=FindObjectsOfType<eTrackableEventHandler>();
 		// Outside exhibition mode the first found target disables every other handler, so only one
 		// image is recognised at a time.
 		foreach(eTrackableEventHandler eTrackable in handlers)

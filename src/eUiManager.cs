@@ -50,9 +50,9 @@ public class eUiManager : MonoBehaviour
 	/// </summary>
 	void Awake()
 	{
-		manager = (eImageTargetManager)FindObjectOfType(typeof(eImageTargetManager));
-		favorite = (eFavoriteManager)FindObjectOfType(typeof(eFavoriteManager));
-		controller = (eTargetController)FindObjectOfType(typeof(eTargetController));
+		manager = FindObjectOfType<eImageTargetManager>();
+		favorite = FindObjectOfType<eFavoriteManager>();
+		controller = FindObjectOfType<eTargetController>();
 		appManager = GetComponent<eAppManager>();
 	}
 	
@@ -427,7 +427,7 @@ public class eUiManager : MonoBehaviour
 
 	public void OnMenu()
 	{
-		eButtonManager[] btns = (eButtonManager[])FindObjectsOfType(typeof(eButtonManager));
+		eButtonManager[] btns = FindObjectsOfType<eButtonManager>();
 		foreach (eButtonManager btn in btns)
 		{
 			btn.OnMenu(true);
@@ -435,7 +435,7 @@ public class eUiManager : MonoBehaviour
 	}
 	public void OffMenu()
 	{
-		eButtonManager[] btns = (eButtonManager[])FindObjectsOfType(typeof(eButtonManager));
+		eButtonManager[] btns = FindObjectsOfType<eButtonManager>();
 		foreach (eButtonManager btn in btns)
 		{
 			btn.OnMenu(false);

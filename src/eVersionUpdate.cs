@@ -17,7 +17,7 @@ public class eVersionUpdate : MonoBehaviour {
 	void Start () {
 		appManager = GetComponent<eAppManager>();
 		uiManager = GetComponent<eUiManager>();
-		itManager = (eImageTargetManager) GameObject.FindObjectOfType(typeof(eImageTargetManager));
+		itManager = FindObjectOfType<eImageTargetManager>();
 		CheckAppVersion();
 	}
 	public void OnClickRestart(){

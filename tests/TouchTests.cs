@@ -19,7 +19,7 @@ public class TouchTests
         methodSelect = method, monoMod = mod, boolParameters = true, intParameters = 7
     };
 
-    static ObjectDestroy[] Effects() => (ObjectDestroy[])Object.FindObjectsOfType(typeof(ObjectDestroy));
+    static ObjectDestroy[] Effects() => Object.FindObjectsOfType<ObjectDestroy>();
     static readonly Vector2 Centre = new Vector2(540, 960);
 
     [Fact]

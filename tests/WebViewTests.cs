@@ -13,7 +13,7 @@ public class WebViewTests
         var web = s.webView.GetComponent<OpenWebView>();
         FavouriteTests.Until(() => GameObject.Find("poster") && SceneBuilder.See("poster"));
         eButton site = null;
-        FavouriteTests.Until(() => (site = ((eButton[])Object.FindObjectsOfType(typeof(eButton))).FirstOrDefault(b => b.webUrl == "https://example.com/"))
+        FavouriteTests.Until(() => (site = Object.FindObjectsOfType<eButton>().FirstOrDefault(b => b.webUrl == "https://example.com/"))
             && site.transform.parent.localScale == Vector3.one);
         var at = SceneBuilder.ScreenPoint(site.transform.position);
         SceneBuilder.Tap(at.x, at.y);

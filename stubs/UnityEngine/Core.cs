@@ -47,6 +47,7 @@ public class Object
 
     public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).Cast<Object>().FirstOrDefault();
     public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
+    public static T[] FindObjectsOfType<T>() where T : Object => (T[])FindObjectsOfType(typeof(T));
     public static Object[] FindObjectsOfType(Type type)
     {
         var live = Host.scene.Where(g => g && g.activeInHierarchy);
