@@ -136,9 +136,8 @@ public class Baseball : MonoBehaviour
 		nextPoint = (currentSpeed + currentGravityVelocity) * Time.deltaTime;
 		next = transform.position + nextPoint;
 		transform.position = next;
-		// 57.29578 converts radians to degrees. If currentSpeed.z is 0, the division gives
-		// infinity or NaN.
-		currentAngle.y = -Mathf.Atan((currentSpeed.y + currentGravityVelocity.y) / (currentSpeed.z)) * 57.29578f;
+		// If currentSpeed.z is 0, the division gives infinity or NaN.
+		currentAngle.y = -Mathf.Atan((currentSpeed.y + currentGravityVelocity.y) / (currentSpeed.z)) * Mathf.Rad2Deg;
 		transform.eulerAngles = currentAngle;
 	}
 }
