@@ -63,7 +63,6 @@ public class eLoadDataSet : MonoBehaviour
                 {
                     path = Application.persistentDataPath + "/DataSet/";
                 }
-                FileInfo fi = new FileInfo(path + f);
                 FileStream fs = File.Create(path + f);
                 fs.Write(www.bytes, 0, www.bytes.Length);
                 fs.Close();
@@ -292,7 +291,6 @@ public class eLoadTargetData : MonoBehaviour
                 sx = scale.x / scale.y;
                 sy = 1f;
             }
-            float scaleY = scale.y / scale.x;
             GameObject bg = transform.Find("root/Background").gameObject;
             bg.transform.localScale = new Vector3(sx * 0.1f, 0.1f, sy * 0.1f);
             if (Application.platform == RuntimePlatform.Android)
@@ -464,11 +462,7 @@ public class eLoadTargetData : MonoBehaviour
         if (jsonData.error == null)
         {
             eDataParser mp = new eDataParser();
-            eData mdata = mp.ParserTargetData(jsonData.text);
-            targetData = mdata;
-            string lfile = appManager.GetProbjectPath () + "/DATA/Target/" + jsonURL.Substring(jsonURL.LastIndexOf('/') + 1);
-            FileInfo local = new FileInfo(lfile);
-            
+            targetData = mp.ParserTargetData(jsonData.text);
             isJsonLoad = false;
             isJsonDone = true;
             LoadTarget();
@@ -514,15 +508,12 @@ public class eLoadTargetData : MonoBehaviour
     /// </summary>
     private string GetLoadProgress()
     {
-        float a = 0;
+        float sum = 0;
         for (int i = 0; i < targetProgress.Count; i++)
         {
-            a += targetProgress[i];
+            sum += targetProgress[i];
         }
-        float b = a / targetProgress.Count;
-        float m = b * 100f;
-        int p = (int)m;
-        return p.ToString();
+        return ((int)(sum / targetProgress.Count * 100f)).ToString();
     }
     private void RendererObject(GameObject r, bool e)
     {

@@ -91,7 +91,6 @@ public class IxvalinUIViewerOperat : MonoBehaviour
     void Ahpal()
     {
         float alphaFade = 0f;
-        float alphaValue = 0f;
         switch (viewSettings.operatorAction)
         {
             case ViewerSettings.OperatAction.Close:

@@ -14,8 +14,7 @@ public class eDataJsonParser
         string[] arr = Regex.Split(val, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
         foreach (var str in arr)
         {
-            string val2 = GetJSONValue(str);
-            data.Json.Add(val2);
+            data.Json.Add(GetJSONValue(str));
         }
         return data;
     }

@@ -220,8 +220,7 @@ public class eDataSetManager : MonoBehaviour
         }
         // Average of all slot progress, each in the 0 to 1 range, given as a percent. An empty
         // list gives NaN and casts to an undefined int.
-        int x = (int)((p / this.dataProgress.Count) * 100f);
-        return x;
+        return (int)((p / this.dataProgress.Count) * 100f);
     }
 
     private IEnumerator LoadJson(string url)

@@ -18,10 +18,8 @@ public class eFadeTween : MonoBehaviour
     {
         // FadeIn and FadeOut share fadeTime, so starting one stops the other.
         this.color.a = 0f;
-        Renderer[] renders = this.renders;
-        for (int i = 0; i < renders.Length; i++)
+        foreach (Renderer rend in this.renders)
         {
-            Renderer rend = renders[i];
             rend.material.color = this.color;
         }
         this.fadeTime = this.inTime;
@@ -32,10 +30,8 @@ public class eFadeTween : MonoBehaviour
     public void FadeOut()
     {
         this.color.a = 1f;
-        Renderer[] renders = this.renders;
-        for (int i = 0; i < renders.Length; i++)
+        foreach (Renderer rend in this.renders)
         {
-            Renderer rend = renders[i];
             rend.material.color = this.color;
         }
         this.fadeTime = this.outTime;
@@ -50,10 +46,8 @@ public class eFadeTween : MonoBehaviour
         // Throws if there are no renderers.
         this.color = this.renders[0].material.color;
         this.color.a = 0f;
-        Renderer[] renders = this.renders;
-        for (int i = 0; i < renders.Length; i++)
+        foreach (Renderer rend in this.renders)
         {
-            Renderer rend = renders[i];
             rend.material.color = this.color;
         }
     }
@@ -71,10 +65,8 @@ public class eFadeTween : MonoBehaviour
             // Alpha rises linearly as the remaining time falls. Example: inTime 1 with 0.25 left
             // gives 0.75. An inTime of 0 divides by zero.
             this.color.a = 1f - this.fadeTime / this.inTime;
-            Renderer[] renders = this.renders;
-            for (int i = 0; i < renders.Length; i++)
+            foreach (Renderer rend in this.renders)
             {
-                Renderer rend = renders[i];
                 rend.material.color = this.color;
             }
         }
@@ -87,10 +79,8 @@ public class eFadeTween : MonoBehaviour
                 this.outFade = false;
             }
             this.color.a = this.fadeTime / this.outTime;
-            Renderer[] renders = this.renders;
-            for (int i = 0; i < renders.Length; i++)
+            foreach (Renderer rend in this.renders)
             {
-                Renderer rend = renders[i];
                 rend.material.color = this.color;
             }
         }

@@ -57,15 +57,12 @@ public class eFavoriteManager : MonoBehaviour
             {
                 this.favoriteItems = new List<FavoriteItem>();
             }
-            string tn = target.GetComponent<ImageTargetBehaviour>().ImageTarget.Name;
-            string tt = target.GetComponent<eImageTarget>().targetTexture;
+            FAVORITEDATA.ITEM it = new FAVORITEDATA.ITEM();
+            it.Name = target.GetComponent<ImageTargetBehaviour>().ImageTarget.Name;
             // The date uses the current culture's format, so stored strings differ between
             // devices.
-            string tda = DateTime.Now.ToString();
-            FAVORITEDATA.ITEM it = new FAVORITEDATA.ITEM();
-            it.Name = tn;
-            it.Date = tda;
-            it.Background = tt;
+            it.Date = DateTime.Now.ToString();
+            it.Background = target.GetComponent<eImageTarget>().targetTexture;
             this._data.item.Add(it);
             this.AddFavoriteTarget(target, it);
             this._xml.Save(this.GetFavoriteFile(), this._data, typeof(FAVORITEDATA.DATA));

@@ -21,8 +21,7 @@ public class eFrameAnimation : MonoBehaviour
     /// </summary>
     public float GetCurrentPos()
     {
-        float pos = this.currentIndex * 1f / this.maxIndex;
-        return pos;
+        return this.currentIndex * 1f / this.maxIndex;
     }
 
     public void Play()

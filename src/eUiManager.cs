@@ -76,7 +76,6 @@ public class eUiManager : MonoBehaviour
 		}
 		else
 		{
-			o.Clear();
 			o.Add(scanning.gameObject);
 			menuScreen.Play("MenuScreen_B");
 			scanning.Play("Scanning_B");
@@ -95,7 +94,6 @@ public class eUiManager : MonoBehaviour
 		}
 		else
 		{
-			o.Clear();
 			o.Add(scanning.gameObject);
 			scanning.Play("Scanning_B");
 			StartCoroutine(WaitToClose(0.55f, o));
@@ -188,7 +186,6 @@ public class eUiManager : MonoBehaviour
         menuScreen.gameObject.SetActive(true);
 		blackMask.gameObject.SetActive(true);
 		List<GameObject> o = new List<GameObject>();
-		o.Clear();
         if (enter)
         {
             blackMask.Play("BlackMask_B");
@@ -397,7 +394,6 @@ public class eUiManager : MonoBehaviour
 	public void OnImageTargetCloseButton(bool open)
 	{
 		scan.SetActive(false);
-		List<GameObject> o = new List<GameObject>();
 		if (open)
 		{
 			close.gameObject.SetActive(true);
@@ -405,8 +401,6 @@ public class eUiManager : MonoBehaviour
 		}
 		else
 		{
-            o.Clear();
-            o.Add(close.gameObject);
             close.Play("CloseHide_B");
             close.gameObject.SetActive(false);
 		}
