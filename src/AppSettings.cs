@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Globalization;
 using System.Text.RegularExpressions;
-public class eScrviceParser
+public class eServiceParser
 {
     private const string ANDROIDVER = "android version";
     private const string IOSVER = "ios version";
@@ -14,7 +14,7 @@ public class eScrviceParser
     private const string FORCEDTOUPDATE = "forced to update";
     private const string DATASET = "dataset";
 
-    public eScrviceParser ()
+    public eServiceParser ()
     {
     }
 

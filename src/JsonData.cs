@@ -249,15 +249,15 @@ public class eLoadTargetData : MonoBehaviour
             }
             if (targetData.Target2DMode == 0)
             {
-                imageTarget.tar2DMode = TARGETDATA.Targer2DMode.Vertical;
+                imageTarget.tar2DMode = TARGETDATA.Target2DMode.Vertical;
             }
             else if (targetData.Target2DMode == 1)
             {
-                imageTarget.tar2DMode = TARGETDATA.Targer2DMode.Horizonta;
+                imageTarget.tar2DMode = TARGETDATA.Target2DMode.Horizonta;
             }
             else if (targetData.Target2DMode == 2)
             {
-                imageTarget.tar2DMode = TARGETDATA.Targer2DMode.Front;
+                imageTarget.tar2DMode = TARGETDATA.Target2DMode.Front;
             }
             if (targetData.IsController == 0)
             {

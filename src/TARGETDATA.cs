@@ -22,7 +22,7 @@ public class TARGETDATA {
 		XZ,
 	}
     [Serializable]
-	public enum Targer2DMode{
+	public enum Target2DMode{
 		Vertical,
 		/// <summary>
 		/// Names are used as they stand. Renaming a value changes serialized data that refers to

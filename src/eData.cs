@@ -79,10 +79,7 @@ public class eData
         TouchIOSEffect = val;
     }
 
-    /// <summary>
-    /// The name is used as spelled, so callers must match it.
-    /// </summary>
-    public void SetTouchMulit(int val)
+    public void SetTouchMulti(int val)
     {
         TouchMulti = val;
     }

@@ -12,7 +12,7 @@ public class eDataParser
     const string LOSTTRACKING = "lost tracking";
     const string ISCONTROLLER = "is controller";
     const string TARGETPOSE = "pose";
-    const string HORIZONTAL = "2d mode";
+    const string TARGET2DMODE = "2d mode";
     const string TARGET2DPOSITION = "2d position";
     const string TOUCHEFFECT = "touch android effect";
     const string TOUCHIOSEFFECT = "touch ios effect";
@@ -34,7 +34,7 @@ public class eDataParser
     /// These suffixes come after "button N", for example "button 0 url".
     /// </summary>
     const string BUTTONURL = " url";
-    const string BUTTONLIK = " link";
+    const string BUTTONLINK = " link";
     const string BUTTONX = " x";
     const string BUTTONY = " y";
     const string BUTTONWIDTH = " width";
@@ -71,7 +71,7 @@ public class eDataParser
                 {
                     data.SetTargetPose(int.Parse(GetJSONValue(arr2[1])));
                 }
-                else if (key.Equals(HORIZONTAL))
+                else if (key.Equals(TARGET2DMODE))
                 {
                     data.SetTarget2DMode(int.Parse(GetJSONValue(arr2[1])));
                 }
@@ -107,7 +107,7 @@ public class eDataParser
                 }
                 else if (key.Equals(TOUCHMULTI))
                 {
-                    data.SetTouchMulit(int.Parse(GetJSONValue(arr2[1])));
+                    data.SetTouchMulti(int.Parse(GetJSONValue(arr2[1])));
                 }
                 else if (key.Equals(TOUCHINSURFACE))
                 {
@@ -249,7 +249,7 @@ public class eDataParser
                             }
                             data.SetButtonURL(i, GetJSONValue(val2));
                         }
-                        else if (key.Equals("button " + i.ToString() + BUTTONLIK))
+                        else if (key.Equals("button " + i.ToString() + BUTTONLINK))
                         {
                             string val2 = string.Empty;
                             for (int i5 = 1; i5 < arr2.Length; ++i5)

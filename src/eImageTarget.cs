@@ -25,7 +25,7 @@ public class eImageTarget : MonoBehaviour {
 	public GameObject touchPrefab;
 	
 	public TARGETDATA.TargetPose tarPose;
-	public TARGETDATA.Targer2DMode tar2DMode;
+	public TARGETDATA.Target2DMode tar2DMode;
 	public int tar2DPosition;
 	
 	//배경사용
@@ -210,13 +210,13 @@ public class eImageTarget : MonoBehaviour {
 			}
 		
 			if(fav){
-				imageTargetManager.OnTargetPositionFormFavorite(root, (int)tar2DMode, tar2DPosition);
+				imageTargetManager.OnTargetPositionFromFavorite(root, (int)tar2DMode, tar2DPosition);
 			}else{
 				if(isController){
 					imageTargetManager.OnTargetControllerEnabledScreenMode( false );
 				}
 				m3DMode = true;
-				imageTargetManager.OnTargetPositionFormScenes(root, (int)tar2DMode, tar2DPosition);
+				imageTargetManager.OnTargetPositionFromScenes(root, (int)tar2DMode, tar2DPosition);
 			}
 
 			mLostTracking = false;
@@ -232,7 +232,7 @@ public class eImageTarget : MonoBehaviour {
 			}
 
 			if(fav){
-				imageTargetManager.OnTargetPositionFormFavorite(root, (int)tar2DMode, tar2DPosition);
+				imageTargetManager.OnTargetPositionFromFavorite(root, (int)tar2DMode, tar2DPosition);
 				if(isShowBackground){
 					m3DMode = false;
 					backgroundRender.enabled=true;
@@ -249,7 +249,7 @@ public class eImageTarget : MonoBehaviour {
 					imageTargetManager.OnTargetControllerEnabledScreenMode( false );
 				}
 				m3DMode = true;
-				imageTargetManager.OnTargetPositionFormScenes(root, (int)tar2DMode, tar2DPosition);
+				imageTargetManager.OnTargetPositionFromScenes(root, (int)tar2DMode, tar2DPosition);
 				imageTargetManager.OnImageTargetCloseButtonUI(false);
 			}
 			
@@ -282,7 +282,7 @@ public class eImageTarget : MonoBehaviour {
 			mSecondsSinceLost = 0.0f;					
 		}else if(appManager != null && !appManager.IsExhibition){
 			//스캔모드일때
-			imageTargetManager.OnTargetPositionFormScreen(root, (int)tar2DMode, tar2DPosition);
+			imageTargetManager.OnTargetPositionFromScreen(root, (int)tar2DMode, tar2DPosition);
 			if(mHasBeenFound){
 				imageTargetManager.OnImageTargetCloseButtonUI(true);
 				if(isShowBackground){

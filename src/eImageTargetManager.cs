@@ -162,7 +162,7 @@ public class eImageTargetManager : MonoBehaviour {
 		tarController.InitController(positionObj, rotationObj, scenes, screen);
 	}
 	//스크린모드 위치 조절
-	public void OnTargetPositionFormScreen(GameObject root, int index, int position){
+	public void OnTargetPositionFromScreen(GameObject root, int index, int position){
 		// Also called from tracking lost events, which may come during teardown, so missing
 		// objects are tolerated here.
 		if(!root || !posManager) {
@@ -171,12 +171,12 @@ public class eImageTargetManager : MonoBehaviour {
 		posManager.ShowTargetTo2D(root, index, position);
 	}
 	//씬모드 위치조절
-	public void OnTargetPositionFormScenes(GameObject root, int index, int position){
+	public void OnTargetPositionFromScenes(GameObject root, int index, int position){
 		posManager.ShowTargetTo3D(root, index, position);
 	}
 	//즐겨찾기 모드 위치 조절
-	public void OnTargetPositionFormFavorite(GameObject root, int index, int position){
-		posManager.ShowTargetFormFavorite(root, index, position);
+	public void OnTargetPositionFromFavorite(GameObject root, int index, int position){
+		posManager.ShowTargetFromFavorite(root, index, position);
 	}
 	
 	//전체 타겟 검색.

@@ -83,7 +83,7 @@ public class eTargetPositionManager : MonoBehaviour {
 		return Overlay[index][pos];
 	}
 
-	public void ShowTargetFormFavorite(GameObject mtarget, int index, int pos)
+	public void ShowTargetFromFavorite(GameObject mtarget, int index, int pos)
 	{
 		mTargetObject = mtarget;
 		OverlayIndex = pos;

@@ -88,7 +88,7 @@ public class eVersionUpdate : MonoBehaviour {
         if(www.error==null){
 
             //处理 解析 JSON
-            eScrviceParser p = new eScrviceParser();
+            eServiceParser p = new eServiceParser();
             // Assumes the parser returns an object; a null result would throw on CanUse.
             serviceData = p.ParserServiceData(www.text);
 

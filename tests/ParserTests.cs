@@ -7,7 +7,7 @@ public class ParserTests
     [Fact]
     public void TheServiceAndListParsersKeepTheColonOfAUrl()
     {
-        var service = new eScrviceParser().ParserServiceData(
+        var service = new eServiceParser().ParserServiceData(
             "{\"android version\": \"1.5\", \"android url\": \"https://a.com/app.apk\", \"can use\": \"true\", \"dataset\": \"file:///srv/sets.json\"}");
         Assert.Equal(1.5f, service.Version);
         Assert.Equal("https://a.com/app.apk", service.AppURL);
@@ -34,7 +34,7 @@ public class ParserTests
         CultureInfo.CurrentCulture = comma;
         try
         {
-            Assert.Equal(1.5f, new eScrviceParser().ParserServiceData("{\"android version\": \"1.5\"}").Version);
+            Assert.Equal(1.5f, new eServiceParser().ParserServiceData("{\"android version\": \"1.5\"}").Version);
             var data = new eDataParser().ParserTargetData("{\"title\": \"Sale, 50%\", \"lost tracking\": \"2.5\", \"video url\": \"http://h:8080/a,b.mp4\", " +
                 "\"button num\": \"1\", \"button 0 link\": \"http://h:8080/x\", \"button 0 x\": \"0.3\"}");
             Assert.Equal(("Sale, 50%", 2.5f, "http://h:8080/a,b.mp4"), (data.Title, data.LostTracking, data.Video));
@@ -80,6 +80,6 @@ public class ParserTests
         Assert.Throws<ArgumentOutOfRangeException>(() => new eDataSetParser().ParserDataSet("{\"number\": 1}"));
         Assert.Throws<ArgumentOutOfRangeException>(() => new eDataJsonParser().ParserDataJson("[\"http://h/a.json\", http://h/b.json]"));
         Assert.Throws<ArgumentOutOfRangeException>(() => new eDataParser().ParserTargetData("{\"lost tracking\": 2}"));
-        Assert.Throws<ArgumentOutOfRangeException>(() => new eScrviceParser().ParserServiceData("{\"android info\": Scanner}"));
+        Assert.Throws<ArgumentOutOfRangeException>(() => new eServiceParser().ParserServiceData("{\"android info\": Scanner}"));
     }
 }
