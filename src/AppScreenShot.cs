@@ -17,7 +17,7 @@ public class AppScreenShot : MonoBehaviour {
 	string _androidPath;
 	string _fileName;
 	SavedIOSPhotosAlbum _iosAlbum;
-	bool _screeShotDone;
+	bool _screenShotDone;
 	float _tipTime;
 	Rect _screenShotButtonRect;
 	Rect _tipRect;
@@ -62,12 +62,12 @@ public class AppScreenShot : MonoBehaviour {
 	void Update () 
 	{
 		// The save tip flag clears itself 2 seconds after the last save.
-		if( _screeShotDone )
+		if( _screenShotDone )
 		{
 			_tipTime += Time.deltaTime;
 			if( _tipTime >= 2.0f )
 			{
-				_screeShotDone = false;
+				_screenShotDone = false;
 			}
 		}
 	}
@@ -177,7 +177,7 @@ public class AppScreenShot : MonoBehaviour {
 
 		
 		_tipTime = 0.0f;
-		_screeShotDone = true;
+		_screenShotDone = true;
 
 		UIController.GetUiController.OnSaveResultTips ();
 	}

@@ -27,12 +27,12 @@ public class eLoadDataSet : MonoBehaviour
     /// index is this loader's slot in the manager's progress lists. jsonindex is used only when
     /// json is true.
     /// </summary>
-    public void LoadDataSet(string url , int index , bool json , int jsonindex , eDataSetManager ger)
+    public void LoadDataSet(string url , int index , bool json , int jsonindex , eDataSetManager dataSetManager)
     {
         isJson = json;
         jsonId = jsonindex;
         ind = index;
-        manager = ger;
+        manager = dataSetManager;
         StartCoroutine(Load(url));
     }
     IEnumerator Load(string url)
@@ -382,12 +382,12 @@ public class eLoadTargetData : MonoBehaviour
                 targetProgress.Add(0);
                 targetProgressDone.Add(false);
                 imageTarget.playAudio = true;
-                GameObject auidoTemp = Instantiate(Resources.Load("Prefabs/Audio")) as GameObject;
-                eaudio = auidoTemp.GetComponent<eAudioPlayer>();
-                auidoTemp.transform.parent = aRoot;
-                auidoTemp.transform.localPosition = new Vector3(0f, 0f, 0f);
-                auidoTemp.AddComponent<eLoadData>();
-                auidoTemp.GetComponent<eLoadData>().Load(TARGETDATA.TargetLoadType.AUDIO, targetData.Audio, targetProgress.Count - 1, this);
+                GameObject audioTemp = Instantiate(Resources.Load("Prefabs/Audio")) as GameObject;
+                eaudio = audioTemp.GetComponent<eAudioPlayer>();
+                audioTemp.transform.parent = aRoot;
+                audioTemp.transform.localPosition = new Vector3(0f, 0f, 0f);
+                audioTemp.AddComponent<eLoadData>();
+                audioTemp.GetComponent<eLoadData>().Load(TARGETDATA.TargetLoadType.AUDIO, targetData.Audio, targetProgress.Count - 1, this);
             }
             else
             {
@@ -400,16 +400,16 @@ public class eLoadTargetData : MonoBehaviour
                     targetProgress.Add(0);
                     targetProgressDone.Add(false);
                     imageTarget.playTargetPlayer = true;
-                    GameObject pac = Instantiate(Resources.Load("Prefabs/Model")) as GameObject;
-                    pac.transform.parent = tRoot.transform;
-                    pac.GetComponent<eLoadData>().Load(TARGETDATA.TargetLoadType.MODEL, targetData.AndroidModel, targetProgress.Count - 1, this);
+                    GameObject modelTemp = Instantiate(Resources.Load("Prefabs/Model")) as GameObject;
+                    modelTemp.transform.parent = tRoot.transform;
+                    modelTemp.GetComponent<eLoadData>().Load(TARGETDATA.TargetLoadType.MODEL, targetData.AndroidModel, targetProgress.Count - 1, this);
                     // The inside video is a second download on the same loader. It gets its own
                     // progress slot, which is added right after the model's.
                     if (!targetData.InsideVideo.Equals("none"))
                     {
                         targetProgress.Add(0);
                         targetProgressDone.Add(false);
-                        pac.GetComponent<eLoadData>().LoadInsideVideo(targetData.InsideVideo, targetProgress.Count - 1);
+                        modelTemp.GetComponent<eLoadData>().LoadInsideVideo(targetData.InsideVideo, targetProgress.Count - 1);
                     }
                 }
                 else

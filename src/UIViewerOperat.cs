@@ -32,28 +32,28 @@ public class IxvalinUIViewerOperat : MonoBehaviour
             case ViewerSettings.PopAnimation.Default:
             case ViewerSettings.PopAnimation.Line:
             case ViewerSettings.PopAnimation.Pop:
-                StartCoroutine(BeginScalling(isOff));
+                StartCoroutine(BeginScaling(isOff));
                 break;
         }
     }
 
-    IEnumerator BeginScalling(bool isOff)
+    IEnumerator BeginScaling(bool isOff)
     {
-        float tVale = viewSettings.fadeTime;
+        float tValue = viewSettings.fadeTime;
         // Default fades: alpha changes by fadeSpeed each frame, not each second, so the final
         // alpha depends on the frame rate. CanvasGroup clamps it to 0..1. Line and Pop scale.
-        while (tVale > 0)
+        while (tValue > 0)
         {
             yield return null;
             if (viewSettings.popAnimation == ViewerSettings.PopAnimation.Default)
             {
-                Ahpal();
+                Alpha();
             }
             else
             {
-                Scalling();
+                Scaling();
             }
-            tVale -= Time.deltaTime;
+            tValue -= Time.deltaTime;
         }
         yield return null;
         Debug.Log("Test");
@@ -69,11 +69,11 @@ public class IxvalinUIViewerOperat : MonoBehaviour
         StopAllCoroutines();
     }
 
-    void Scalling()
+    void Scaling()
     {
         Vector3 scaleTemp = viewSettings.rectT.localScale;
         Vector3 scaleSave = Vector3.zero;
-        Vector3 changeVale = Vector3.zero;
+        Vector3 changeValue = Vector3.zero;
         switch (viewSettings.operatorAction)
         {
             case ViewerSettings.OperatAction.Close:
@@ -84,11 +84,11 @@ public class IxvalinUIViewerOperat : MonoBehaviour
                 scaleSave = new Vector3(1, 1, 1);
                 break;
         }
-        changeVale = Vector3.Lerp(scaleTemp, scaleSave, Time.deltaTime * viewSettings.scallingSpeed);
-        viewSettings.rectT.localScale = changeVale;
+        changeValue = Vector3.Lerp(scaleTemp, scaleSave, Time.deltaTime * viewSettings.scallingSpeed);
+        viewSettings.rectT.localScale = changeValue;
     }
 
-    void Ahpal()
+    void Alpha()
     {
         float alphaFade = 0f;
         switch (viewSettings.operatorAction)

@@ -294,9 +294,9 @@ public class eUiManager : MonoBehaviour
     {
         Application.OpenURL(url);
     }
-	public void OnShowLinkTipText(string tex)
+	public void OnShowLinkTipText(string text)
 	{
-		linkTipText.text = tex;
+		linkTipText.text = text;
 	}
 	public void OnShowLinkTip(bool show)
 	{
@@ -315,13 +315,13 @@ public class eUiManager : MonoBehaviour
     /// <summary>
     /// A forced update hides the Cancel button, so the app can't be started without updating.
     /// </summary>
-    public void OnShowUpdateTip(bool show, bool forcet, string currentVer, string newVer, string updatinfo)
+    public void OnShowUpdateTip(bool show, bool forced, string currentVer, string newVer, string updateInfo)
     {
         updateTip.SetActive(show);
         if (show)
         {
-            updateTipText.text = "当前版本: " + currentVer + "\n最新版本: " + newVer + "\n" + updatinfo;
-            updateCancelButton.SetActive(!forcet);
+            updateTipText.text = "当前版本: " + currentVer + "\n最新版本: " + newVer + "\n" + updateInfo;
+            updateCancelButton.SetActive(!forced);
         }
     }
 

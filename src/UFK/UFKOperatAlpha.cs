@@ -114,7 +114,7 @@ namespace UFK
             }
             // Flips the status for the next invoke, then fires UFKInvoked, which may start the
             // auto-hide.
-            GetCurrentStauts();
+            FlipCurrentStauts();
             UFKInvoked();
             StopCoroutine(CoroutineOperat());
         }
@@ -141,11 +141,11 @@ namespace UFK
                 yield return null;
             }
             // Does not call UFKInvoked, so auto-hide never chains into another auto-hide.
-            GetCurrentStauts();
+            FlipCurrentStauts();
             StopCoroutine(AutoHideCoroutineOperat());
         }
 
-        private void GetCurrentStauts()
+        private void FlipCurrentStauts()
         {
             switch (currentStauts)
             {

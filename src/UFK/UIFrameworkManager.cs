@@ -30,12 +30,12 @@ namespace UFK
             }
             for (int i = 0; i < ufkEvent.Count; i++)
             {
-                AddListtener(ufkEvent[i].btn, ufkEvent[i].target, i);
+                AddListener(ufkEvent[i].btn, ufkEvent[i].target, i);
             }
 
         }
 
-        private void AddListtener( Button btn, GameObject go, int index)
+        private void AddListener( Button btn, GameObject go, int index)
         {
             // Each entry's currentStauts decides whether its button opens (Push) or closes (Pop)
             // the target.

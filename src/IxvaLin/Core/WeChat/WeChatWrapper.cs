@@ -93,9 +93,9 @@ namespace IxvaLin.Core.WeChat {
             internal static bool Register (string id) {
                 var unityPlayer = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
                 var activity = unityPlayer.GetStatic<AndroidJavaObject> ("currentActivity");
-                var api_statcic = new AndroidJavaClass ("com.tencent.mm.sdk.openapi.WXAPIFactory");
+                var api_static = new AndroidJavaClass ("com.tencent.mm.sdk.openapi.WXAPIFactory");
                 // The API object is bound to the activity that is current at registration time.
-                api = api_statcic.CallStatic<AndroidJavaObject> ("createWXAPI", activity, id);
+                api = api_static.CallStatic<AndroidJavaObject> ("createWXAPI", activity, id);
                 return api.Call<bool> ("registerApp", id);
             }
 
