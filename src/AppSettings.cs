@@ -91,9 +91,8 @@ public class eServiceParser
     }
 
     /// <summary>
-    /// Returns the text between the first and the last double quote. If there is no quote both
-    /// indexes are -1, and Substring then returns the whole string. With only one quote the length
-    /// is negative and Substring throws.
+    /// Returns the text between the first and the last double quote. With one quote or none the
+    /// length is negative and Substring throws.
     /// </summary>
     private string GetJSONValue(string val)
     {

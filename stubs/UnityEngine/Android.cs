@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine's Android bridge (AndroidJavaObject, AndroidJavaClass), for running the scripts outside Unity.
 // Behind it sits the stand-in phone (class Phone): the Java classes the scripts reach by name — the GetSdPath plug-in,
-// UnityPlayer's activity, android.content.Intent, and the WeChat and Weibo SDKs. It stands in for a phone and its
+// UnityPlayer's activity, and the WeChat and Weibo SDKs, with the members the scripts call. It stands in for a phone and its
 // sign-in services: plain, no real accounts; registration succeeds, and a share request is logged, recorded and accepted.
 using System;
 using System.Collections.Generic;
@@ -109,36 +109,16 @@ internal static class Phone
 
         Add("com.unity3d.player.UnityPlayer").StaticFields["currentActivity"] =
             () => activity ?? (activity = new AndroidJavaObject(classes["com.unity3d.player.UnityPlayerActivity"], false));
-        JavaClass act = Add("com.unity3d.player.UnityPlayerActivity");
-        act.Methods["startActivity/1"] = (self, a) => { Debug.Log("Phone: startActivity " + Describe(a[0])); return null; };
-        act.Methods["getTitle/0"] = (self, a) => new AndroidJavaObject("java.lang.String", AppDomain.CurrentDomain.FriendlyName);
-        Add("java.lang.String", new[] { "value" });
-
-        JavaClass intent = Add("android.content.Intent", new[] { "action" });
-        intent.StaticFields["ACTION_SEND"] = () => "android.intent.action.SEND";
-        intent.StaticFields["EXTRA_SUBJECT"] = () => "android.intent.extra.SUBJECT";
-        intent.StaticFields["EXTRA_TEXT"] = () => "android.intent.extra.TEXT";
-        intent.StaticFields["FLAG_ACTIVITY_NEW_TASK"] = () => 0x10000000;
-        intent.Methods["setType/1"] = (self, a) => Put(self, "type", a[0]);
-        intent.Methods["putExtra/2"] = (self, a) => Put(self, (string)a[0], a[1]);
-        intent.Methods["setFlags/1"] = (self, a) => Put(self, "flags", a[0]);
-        intent.Statics["createChooser/2"] = a =>
-            Put(Put(new AndroidJavaObject("android.content.Intent", "android.intent.action.CHOOSER"), "android.intent.extra.INTENT", a[0]), "android.intent.extra.TITLE", a[1]);
+        Add("com.unity3d.player.UnityPlayerActivity");
 
         // WeChat SDK
         Add("com.tencent.mm.sdk.openapi.WXAPIFactory").Statics["createWXAPI/2"] =
             a => Put(new AndroidJavaObject(classes["com.tencent.mm.sdk.openapi.IWXAPI"], false), "app", a[1]);
         JavaClass wx = Add("com.tencent.mm.sdk.openapi.IWXAPI");
         wx.Methods["registerApp/1"] = (self, a) => Register(self, "WeChat");
-        wx.Methods["isWXAppInstalled/0"] = (self, a) => true;
-        wx.Methods["isWXAppSupportAPI/0"] = (self, a) => true;
-        wx.Methods["openWXApp/0"] = (self, a) => { Debug.Log("Phone: WeChat opened"); return true; };
         wx.Methods["sendReq/1"] = (self, a) => Share(self, "WeChat", a[0]);
-        Add("com.tencent.mm.sdk.modelmsg.WXTextObject", new[] { "text" }, "text");
         Add("com.tencent.mm.sdk.modelmsg.WXImageObject", new[] { "imageData" }, "imageData");
-        Add("com.tencent.mm.sdk.modelmsg.WXWebpageObject", new[] { "webpageUrl" }, "webpageUrl");
-        Add("com.tencent.mm.sdk.modelmsg.WXVideoObject", NoArgs, "videoUrl");
-        Add("com.tencent.mm.sdk.modelmsg.WXMediaMessage", new[] { "mediaObject" }, "mediaObject", "title", "description", "thumbData");
+        Add("com.tencent.mm.sdk.modelmsg.WXMediaMessage", new[] { "mediaObject" }, "mediaObject", "title", "description");
         Add("com.tencent.mm.sdk.modelmsg.SendMessageToWX$Req", NoArgs, "transaction", "message", "scene");
 
         // Weibo SDK
