@@ -1,4 +1,5 @@
 using System.Linq;
+using IxvaLin.Core.WeChat;
 using UnityEngine;
 using Xunit;
 
@@ -48,5 +49,26 @@ public class ShareTests
         UIController.GetUiController.WeChatTimelineShare();
         Assert.Empty(Host.SharedRequests);
         Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void WeChatAnswersItsAppCallsAndSendsTextPageAndVideo()
+    {
+        Phone.Reset();
+        var wechat = WeChatWrapper.Instance;
+        Assert.True(wechat.Register("APP"));
+        Assert.True(wechat.IsInstalled());
+        Assert.True(wechat.IsAPISupported());
+        Assert.True(wechat.Open());
+        Assert.Contains("Phone: WeChat opened", Host.Logs);
+
+        Assert.True(wechat.SendText("hello, world", WeChatWrapper.Scene.Contact, null));
+        Assert.True(wechat.SendUrl("https://example.com/a", "A page", "about it", WeChatWrapper.Scene.Timeline, null));
+        Assert.True(wechat.SendVideo("https://example.com/v.mp4", "A clip", "short", WeChatWrapper.Scene.Contact, null));
+        var sent = Host.SharedRequests;
+        Assert.Equal(3, sent.Count);
+        Assert.Matches("transaction=\"text.*WXTextObject\\{text=\"hello, world\"}, description=\"hello, world\"}, scene=0}$", sent[0]);
+        Assert.Matches("WXWebpageObject\\{webpageUrl=\"https://example.com/a\"}, description=\"about it\", title=\"A page\"}, scene=1}$", sent[1]);
+        Assert.Matches("WXVideoObject\\{videoUrl=\"https://example.com/v.mp4\"}, description=\"short\", title=\"A clip\"}, scene=0}$", sent[2]);
     }
 }

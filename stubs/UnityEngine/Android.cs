@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine's Android bridge (AndroidJavaObject, AndroidJavaClass), for running the scripts outside Unity.
 // Behind it sits the stand-in phone (class Phone): the Java classes the scripts reach by name — the GetSdPath plug-in,
-// UnityPlayer's activity, and the WeChat and Weibo SDKs, with the members the scripts call. It stands in for a phone and its
+// UnityPlayer's activity, and the WeChat and Weibo SDKs, with the members the scripts' public calls reach (WeChat's app is
+// installed, supports the API and opens; text, image, web-page and video messages). It stands in for a phone and its
 // sign-in services: plain, no real accounts; registration succeeds, and a share request is logged, recorded and accepted.
 using System;
 using System.Collections.Generic;
@@ -116,8 +117,14 @@ internal static class Phone
             a => Put(new AndroidJavaObject(classes["com.tencent.mm.sdk.openapi.IWXAPI"], false), "app", a[1]);
         JavaClass wx = Add("com.tencent.mm.sdk.openapi.IWXAPI");
         wx.Methods["registerApp/1"] = (self, a) => Register(self, "WeChat");
+        wx.Methods["isWXAppInstalled/0"] = (self, a) => true;
+        wx.Methods["isWXAppSupportAPI/0"] = (self, a) => true;
+        wx.Methods["openWXApp/0"] = (self, a) => { Debug.Log("Phone: WeChat opened"); return true; };
         wx.Methods["sendReq/1"] = (self, a) => Share(self, "WeChat", a[0]);
+        Add("com.tencent.mm.sdk.modelmsg.WXTextObject", new[] { "text" }, "text");
         Add("com.tencent.mm.sdk.modelmsg.WXImageObject", new[] { "imageData" }, "imageData");
+        Add("com.tencent.mm.sdk.modelmsg.WXWebpageObject", new[] { "webpageUrl" }, "webpageUrl");
+        Add("com.tencent.mm.sdk.modelmsg.WXVideoObject", NoArgs, "videoUrl");
         Add("com.tencent.mm.sdk.modelmsg.WXMediaMessage", new[] { "mediaObject" }, "mediaObject", "title", "description");
         Add("com.tencent.mm.sdk.modelmsg.SendMessageToWX$Req", NoArgs, "transaction", "message", "scene");
 
